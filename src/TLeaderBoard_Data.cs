@@ -1,4 +1,3 @@
-using Cinemachine;
 using DG.Tweening;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
@@ -6,14 +5,10 @@ using Facebook.Unity;
 
 using System.IO.Compression;
 
-using UniRx;
-using UniRx.Async;
-using UniRx.Triggers;
 using UnityEngine.Advertisements;
 using UnityEngine;
 using UnityEngine.UI;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UnityEngine.UI;
-using UnityEngine.Sprites;
 using UnityEngine.Advertisements;
 
 //----------------------------------------------------

@@ -1,0 +1,75 @@
+// Stand-in for the Facebook SDK (Facebook.Unity). Init completes at once; a login succeeds with the
+// stand-in account that the setting FACEBOOK_ACCOUNT gives as "ID:NAME", and is cancelled when it is
+// not set; API("/me") answers that account's id and name; LogOut ends the login.
+using System;
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+    public delegate void HideUnityDelegate(bool isUnityShown);
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public enum HttpMethod { GET }
+
+    public interface IResult
+    {
+        string Error { get; }
+        bool Cancelled { get; }
+        string RawResult { get; }
+    }
+
+    public interface ILoginResult : IResult { }
+
+    public interface IGraphResult : IResult { }
+
+    class TResult : ILoginResult, IGraphResult
+    {
+        public string Error { get; set; }
+        public bool Cancelled { get; set; }
+        public string RawResult { get; set; }
+    }
+
+    public static class FB
+    {
+        public static bool IsInitialized { get; private set; }
+        public static bool IsLoggedIn { get; private set; }
+
+        static string[] Account
+        {
+            get
+            {
+                string a = Environment.GetEnvironmentVariable("FACEBOOK_ACCOUNT");
+                return string.IsNullOrEmpty(a) || !a.Contains(':') ? null : a.Split(':', 2);
+            }
+        }
+
+        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
+        {
+            IsInitialized = true;
+            if (onInitComplete != null) onInitComplete();
+        }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+        {
+            string[] account = Account;
+            IsLoggedIn = account != null;
+            callback(account == null
+                ? new TResult { Cancelled = true, RawResult = "{\"cancelled\":true}" }
+                : new TResult { RawResult = SimpleJson.SimpleJson.SerializeObject(new Dictionary<string, object> { { "user_id", account[0] }, { "access_token", Guid.NewGuid().ToString("N") } }) });
+        }
+
+        public static void LogOut() { IsLoggedIn = false; }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
+        {
+            string[] account = Account;
+            if (!IsLoggedIn || account == null || query != "/me")
+            {
+                callback(new TResult { Error = IsLoggedIn ? "unknown query " + query : "not logged in" });
+                return;
+            }
+            callback(new TResult { RawResult = SimpleJson.SimpleJson.SerializeObject(new Dictionary<string, object> { { "id", account[0] }, { "name", account[1] } }) });
+        }
+    }
+}
