@@ -566,17 +566,17 @@ public class TStrength_Plane : MonoBehaviour
       ? Color.green : Color.yellow;
 
     Sub_Strength_Point_Button.interactable = (FStrength_Point > GameData.Instance.Strength_Point);
-    Add_Strength_Point_Button.interactable = (Point > 0 && FStrength_Point < 50);
+    Add_Strength_Point_Button.interactable = (Point > 0 && FStrength_Point < 100);
     Sub_Speed_Point_Button.interactable = (FSpeed_Point > GameData.Instance.Speed_Point);
-    Add_Speed_Point_Button.interactable = (Point > 0 && FSpeed_Point < 50);
+    Add_Speed_Point_Button.interactable = (Point > 0 && FSpeed_Point < 100);
     Sub_Physical_Point_Button.interactable = (FPhysical_Point > GameData.Instance.Physical_Point);
-    Add_Physical_Point_Button.interactable = (Point > 0 && FPhysical_Point < 50);
+    Add_Physical_Point_Button.interactable = (Point > 0 && FPhysical_Point < 100);
     Sub_Agility_Point_Button.interactable = (FAgility_Point > GameData.Instance.Agility_Point);
-    Add_Agility_Point_Button.interactable = (Point > 0 && FAgility_Point < 50);
+    Add_Agility_Point_Button.interactable = (Point > 0 && FAgility_Point < 100);
     Sub_Force_Point_Button.interactable = (FForce_Point > GameData.Instance.Force_Point);
-    Add_Force_Point_Button.interactable = (Point > 0 && FForce_Point < 50);
+    Add_Force_Point_Button.interactable = (Point > 0 && FForce_Point < 100);
     Sub_Awake_Point_Button.interactable = (FAwake_Point > GameData.Instance.Awake_Point);
-    Add_Awake_Point_Button.interactable = (Point > 0 && FAwake_Point < 50);
+    Add_Awake_Point_Button.interactable = (Point > 0 && FAwake_Point < 100);
     // Submitting is enabled once at least one point has been spent or the body type differs from
     // the stored one.
     OK_Button.interactable = (Point != GameData.Instance.Point) || (FBody_Type != GameData.Instance.Body_Type);

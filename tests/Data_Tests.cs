@@ -11,8 +11,7 @@ public class Data_Tests
 {
     public Data_Tests()
     {
-        Host.Reset();
-        TUsers.Instance.Clear();
+        Game.Fresh();
     }
 
     [Fact]

@@ -8,14 +8,14 @@ using UnityEngine;
 /// <summary>What the tests share: a new start of the game, the server stand-in on this machine, and frames until an event.</summary>
 static class Game
 {
-    /// <summary>The owner "Champ" (device dev-7) has two enemies and 4 points; three others have fighters.</summary>
+    /// <summary>The owner "Champ" (device dev-7) has two enemies and 4 points; three others have fighters; two have a record.</summary>
     public const string Players = @"{
       ""LeaderBoard_Update_DateTime"": ""2026-12-01 09:00:00"", ""Add_Point"": 3,
       ""Players"": [
         { ""Id"": 1, ""NickName"": ""Iron"", ""Country"": ""us"", ""Level"": 4, ""Win"": 9, ""Times"": 12, ""Body_Type"": 0, ""Strength_Point"": 30, ""Awake_Point"": 15, ""Update_DateTime"": ""2026-12-01 08:30:00"" },
         { ""Id"": 2, ""NickName"": ""Sugar"", ""Country"": ""jp"", ""Level"": 2, ""Win"": 4, ""Lost"": 4, ""Times"": 8, ""Body_Type"": 1, ""Speed_Point"": 35 },
         { ""Id"": 7, ""Device_Id"": ""dev-7"", ""NickName"": ""Champ"", ""Country"": ""tw"", ""Level"": 1, ""Win"": 2, ""Lost"": 1, ""Times"": 3, ""Point"": 4,
-          ""Body_Type"": 1, ""Strength_Point"": 10, ""Level_Point"": 18, ""Enemies"": [1, 2] },
+          ""Body_Type"": 1, ""Strength_Point"": 10, ""Awake_Point"": 99, ""Level_Point"": 18, ""Update_DateTime"": ""2026-12-02 10:00:00"", ""Enemies"": [1, 2] },
         { ""Id"": 9, ""NickName"": ""Newbie"", ""Country"": ""fr"", ""Body_Type"": 0 }
       ] }";
 
@@ -29,7 +29,23 @@ static class Game
         TSend_Cmd.Session_Id = string.Empty;
         TUsers.Instance.Clear();
         TUsers.Instance.Owner = null;
+        TLeaderBoard_Datas.Instance.Clear();
+        TLeaderBoard_Datas.Instance.Update_DateTime = null;
+        TBattle_Datas.Instance.Clear();
     }
+
+    /// <summary>Starts the game as the player does: the title scene, then a second for the login chain.</summary>
+    public static void Title()
+    {
+        Host.Load_Scene("Title");
+        Host.Run(1f);
+    }
+
+    public static T Get<T>(string path) { return Host.Find(path).GetComponent<T>(); }
+
+    public static string Text(string path) { return Get<UnityEngine.UI.Text>(path).text; }
+
+    public static bool Shown(string path) { return Host.Find(path).activeInHierarchy; }
 
     /// <summary>Starts the server stand-in with a players file and points the game's server name at it.</summary>
     public static WebApplication Server(string players = Players)

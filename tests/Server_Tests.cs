@@ -79,7 +79,7 @@ public class Server_Tests : IDisposable
     public void Point_Update_Takes_The_Spent_Points_From_Point()
     {
         Game.Login();
-        TLevel_Client.Instance.Req_Update_Point(0, 13, 0, 1, 0, 0, 0);
+        TLevel_Client.Instance.Req_Update_Point(0, 13, 0, 1, 0, 0, 99);
         Assert.NotNull(Game.Wait(IDs.Ret_Update_Point));
         GameData g = GameData.Instance;
         Assert.Equal((0, 0, 13, 1), (g.Point, g.Body_Type, g.Strength_Point, g.Physical_Point));

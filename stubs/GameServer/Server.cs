@@ -48,7 +48,6 @@ public class TGame_Server
     readonly TPlayers_File FData;
     readonly Dictionary<string, TPlayer> FSessions = new Dictionary<string, TPlayer>();
     readonly Dictionary<int, byte[]> FImages = new Dictionary<int, byte[]>();
-    int FImage_Version;
 
     public TGame_Server(string players_file)
     {
@@ -200,7 +199,7 @@ public class TGame_Server
                 if (image != null)
                 {
                     FImages[owner.Id] = image;
-                    owner.Image_Url = string.Format("http://{0}/image/{1}?v={2}", host, owner.Id, ++FImage_Version);
+                    owner.Image_Url = string.Format("http://{0}/image/{1}?v={2}", host, owner.Id, Guid.NewGuid().ToString("N"));
                 }
                 return new { User_Data = User_Data(owner) };
         }

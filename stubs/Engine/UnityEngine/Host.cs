@@ -275,9 +275,11 @@ namespace Engine
         }
 
         /// <summary>A tap on a button: it reaches the button only while it is active and interactable.</summary>
-        public static bool Click(string path)
+        public static bool Click(string path) { return Click(Find(path)); }
+
+        public static bool Click(GameObject go)
         {
-            Button b = Find(path).GetComponent<Button>();
+            Button b = go.GetComponent<Button>();
             if (b == null || !b.gameObject.activeInHierarchy || !b.interactable) return false;
             b.onClick.Invoke();
             return true;

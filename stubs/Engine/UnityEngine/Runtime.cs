@@ -91,7 +91,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
+        public static void Log(object message) { Console.Error.WriteLine(message); }
     }
 
     public enum TextAnchor { UpperCenter }
