@@ -26,6 +26,8 @@ static class Game
         Environment.SetEnvironmentVariable("PREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json"));
         Environment.SetEnvironmentVariable("DEVICE_ID", "dev-7");
         Environment.SetEnvironmentVariable("http_proxy", null);
+        foreach (string name in new[] { "FACEBOOK_ACCOUNT", "GOOGLE_PLAYER", "GALLERY_PICTURE" }) Environment.SetEnvironmentVariable(name, null);
+        TClient.Instance.Binding_Account = TClient.GUESTPLAYER;
         TSend_Cmd.Session_Id = string.Empty;
         TUsers.Instance.Clear();
         TUsers.Instance.Owner = null;
@@ -39,6 +41,14 @@ static class Game
     {
         Host.Load_Scene("Title");
         Host.Run(1f);
+    }
+
+    /// <summary>A new start of the game on the same machine: objects and session gone, settings kept.</summary>
+    public static void Restart()
+    {
+        Host.Reset();
+        TSend_Cmd.Session_Id = string.Empty;
+        Title();
     }
 
     public static T Get<T>(string path) { return Host.Find(path).GetComponent<T>(); }

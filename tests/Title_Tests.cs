@@ -29,14 +29,6 @@ public class Title_Tests : IDisposable
         FServer = Server(players);
     }
 
-    /// <summary>A new start of the game on the same machine: objects and session gone, settings kept.</summary>
-    static void Restart()
-    {
-        Host.Reset();
-        TSend_Cmd.Session_Id = string.Empty;
-        Title();
-    }
-
     static void Only_Shown(string panel)
     {
         foreach (string p in Panels) Assert.True(Shown(p) == (p == panel), p + (p == panel ? " hidden" : " shown"));

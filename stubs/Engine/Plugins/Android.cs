@@ -62,6 +62,13 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
 
     public bool IsConnected { get; private set; }
 
+    internal static void Reset()
+    {
+        ActionPlayerConnected = delegate { };
+        ActionPlayerDisconnected = delegate { };
+        ActionConnectionResultReceived = delegate { };
+    }
+
     public void Connect()
     {
         string p = Environment.GetEnvironmentVariable("GOOGLE_PLAYER");

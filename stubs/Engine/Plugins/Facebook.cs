@@ -61,6 +61,8 @@ namespace Facebook.Unity
 
         public static void LogOut() { IsLoggedIn = false; }
 
+        internal static void Reset() { IsInitialized = IsLoggedIn = false; }
+
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             string[] account = Account;

@@ -221,6 +221,8 @@ namespace Engine
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Reload();
+            Facebook.Unity.FB.Reset();
+            GooglePlayConnection.Reset();
             DG.Tweening.DOTween.Reset();
         }
 
