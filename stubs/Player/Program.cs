@@ -68,8 +68,9 @@ public static class Program
 
     static bool Shows(GameObject g)
     {
-        return g.activeInHierarchy && (g.GetComponent<Text>() != null || g.GetComponent<Selectable>() != null
-            || g.transform.GetComponentsInChildren<Text>().Length + g.transform.GetComponentsInChildren<Selectable>().Length > 0);
+        return g.activeInHierarchy && (g.transform.GetComponentsInChildren<Text>().Length + g.transform.GetComponentsInChildren<Selectable>().Length
+            + g.transform.GetComponentsInChildren<TBar>().Length + g.transform.GetComponentsInChildren<TBoxer_Fighter>().Length > 0
+            || (g.GetComponent<Image>() != null && g.GetComponent<Image>().sprite != null));
     }
 
     static void Print(GameObject g, int depth)
@@ -86,6 +87,11 @@ public static class Program
         if (b != null && !b.interactable) line += " (disabled)";
         Image i = g.GetComponent<Image>();
         if (b != null && i != null && i.color == Color.red) line += " (selected)";
+        if (i != null && i.sprite != null) line += " (picture " + i.sprite.name + ")";
+        TBar bar = g.GetComponent<TBar>();
+        if (bar != null) line += string.Format(" [{0:0}/{1:0}]", bar.Point, bar.Total_Point);
+        TBoxer_Fighter fighter = g.GetComponent<TBoxer_Fighter>();
+        if (fighter != null) line += string.Format(" {0} step {1}", fighter.Current_Status, fighter.Move_Step);
         Console.WriteLine(line);
         foreach (GameObject c in Host.Objects().Where(x => x.transform.parent == g.transform).ToList()) Print(c, depth + 1);
     }

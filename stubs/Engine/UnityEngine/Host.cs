@@ -207,9 +207,10 @@ namespace Engine
             foreach (GameObject root in roots) Wake(root);
         }
 
-        /// <summary>Destroys every object, kept ones too, and clears time, input and the log: a new start of the player.</summary>
+        /// <summary>Destroys every object, kept ones too, and clears time, input and the log: a new start of the player, with the same random numbers each time.</summary>
         public static void Reset()
         {
+            UnityEngine.Random.FRandom = new System.Random(1);
             foreach (GameObject root in FRoots.ToArray()) Destroy(root);
             FRoots.Clear();
             FKept.Clear();
