@@ -19,15 +19,24 @@ static class Game
         { ""Id"": 9, ""NickName"": ""Newbie"", ""Country"": ""fr"", ""Body_Type"": 0 }
       ] }";
 
+    /// <summary>What a new process of the player starts with: the engine reset, and THelper's music state as at load.</summary>
+    static void New_Process()
+    {
+        Host.Reset();
+        foreach (var (field, value) in new (string, object)[] { ("FMusic_name", string.Empty), ("FPauseMusic", false), ("mLoaded", false) })
+            typeof(THelper).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, value);
+    }
+
     /// <summary>A new start: no objects, no session, no cached users, fresh settings, device dev-7.</summary>
     public static void Fresh()
     {
-        Host.Reset();
+        New_Process();
         Environment.SetEnvironmentVariable("PREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json"));
         Environment.SetEnvironmentVariable("DEVICE_ID", "dev-7");
         Environment.SetEnvironmentVariable("http_proxy", null);
         foreach (string name in new[] { "FACEBOOK_ACCOUNT", "GOOGLE_PLAYER", "GALLERY_PICTURE" }) Environment.SetEnvironmentVariable(name, null);
         TClient.Instance.Binding_Account = TClient.GUESTPLAYER;
+        TClient.Instance.Binding_UID = TClient.Instance.Binding_NickName = TClient.Instance.Binding_Image_Url = string.Empty;
         TSend_Cmd.Session_Id = string.Empty;
         TUsers.Instance.Clear();
         TUsers.Instance.Owner = null;
@@ -46,7 +55,7 @@ static class Game
     /// <summary>A new start of the game on the same machine: objects and session gone, settings kept.</summary>
     public static void Restart()
     {
-        Host.Reset();
+        New_Process();
         TSend_Cmd.Session_Id = string.Empty;
         Title();
     }

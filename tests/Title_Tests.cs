@@ -59,6 +59,7 @@ public class Title_Tests : IDisposable
         Assert.Equal("2", Text("Enemy_Message_Text"));
         Assert.Equal("4", Text("Point_Message_Text"));
         Assert.Equal("3+", Text("LeaderBoard_Player_CC_Text"));
+        Assert.Contains("play bgm/title", Host.Log);
     }
 
     [Fact]
