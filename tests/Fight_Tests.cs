@@ -14,7 +14,7 @@ public class Fight_Tests : IDisposable
 
     public Fight_Tests() { Fresh(); }
 
-    public void Dispose() { if (FServer != null) FServer.DisposeAsync().AsTask().Wait(); }
+    public void Dispose() { if (FServer != null) Game.Stop(FServer); }
 
     static string Stats(int v)
     {

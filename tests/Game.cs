@@ -76,6 +76,8 @@ static class Game
         return app;
     }
 
+    public static void Stop(WebApplication app) { app.DisposeAsync().AsTask().Wait(); }
+
     /// <summary>Steps frames until the event arrives, and returns it (null when it never does).</summary>
     public static TEventArgs Wait(TEventArgs.IDs id, Func<TEventArgs, bool> match = null, int frames = 10)
     {

@@ -17,7 +17,7 @@ public class Server_Tests : IDisposable
         FServer = Game.Server();
     }
 
-    public void Dispose() { FServer.DisposeAsync().AsTask().Wait(); }
+    public void Dispose() { Game.Stop(FServer); }
 
     [Fact]
     public void Guest_Login_Then_Update_Login_After_The_Session_Is_Cleared()
@@ -204,7 +204,7 @@ public class Server_Tests : IDisposable
         Assert.Equal("Connect Fault!!!", Host.Find("Message_Text").GetComponent<UnityEngine.UI.Text>().text);
 
         window.SetActive(false);
-        FServer.DisposeAsync().AsTask().Wait();
+        Game.Stop(FServer);
         TTitle_Client.Instance.Req_Title_Data();
         Host.Run(0.2f);
         Assert.True(window.activeInHierarchy);

@@ -19,7 +19,7 @@ public class Sign_In_Tests : IDisposable
         FServer = Server();
     }
 
-    public void Dispose() { FServer.DisposeAsync().AsTask().Wait(); }
+    public void Dispose() { Game.Stop(FServer); }
 
     static void Press(string button)
     {

@@ -21,11 +21,11 @@ public class Title_Tests : IDisposable
         FServer = Server();
     }
 
-    public void Dispose() { FServer.DisposeAsync().AsTask().Wait(); }
+    public void Dispose() { Game.Stop(FServer); }
 
     void Restart_Server(string players)
     {
-        FServer.DisposeAsync().AsTask().Wait();
+        Game.Stop(FServer);
         FServer = Server(players);
     }
 
@@ -361,7 +361,7 @@ public class Title_Tests : IDisposable
     [Fact]
     public void Without_The_Server_The_Fault_Window_Opens_And_Its_Exit_Leaves()
     {
-        FServer.DisposeAsync().AsTask().Wait();
+        Game.Stop(FServer);
         Title();
         Assert.True(Shown("Discount_Window"));
         Assert.False(Shown("Busy_Window"));

@@ -207,6 +207,14 @@ namespace Engine
             foreach (GameObject root in roots) Wake(root);
         }
 
+        /// <summary>Adds the objects of layout text (the format of src/Scenes) to the loaded scene, wakes them, and returns the first.</summary>
+        public static GameObject Build(string layout)
+        {
+            List<GameObject> roots = Layout.Load(layout.Split('\n'), true);
+            foreach (GameObject root in roots) Wake(root);
+            return roots[0];
+        }
+
         /// <summary>Destroys every object, kept ones too, and clears time, input and the log: a new start of the player, with the same random numbers each time.</summary>
         public static void Reset()
         {

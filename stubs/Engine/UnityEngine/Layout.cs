@@ -63,7 +63,9 @@ namespace Engine
         class TPending { public Component Target; public MemberInfo Member; public string Value; }
 
         /// <summary>Builds the objects of a layout file; a scene's roots join the loaded scene (the caller wakes them).</summary>
-        internal static List<GameObject> Load(string file, bool scene)
+        internal static List<GameObject> Load(string file, bool scene) { return Load(File.ReadAllLines(file), scene); }
+
+        internal static List<GameObject> Load(IEnumerable<string> lines, bool scene)
         {
             List<GameObject> roots = new List<GameObject>();
             List<(int Indent, GameObject Go)> stack = new List<(int, GameObject)>();
@@ -72,7 +74,7 @@ namespace Engine
             Host.FBuilding++;
             try
             {
-                foreach (string raw in File.ReadAllLines(file))
+                foreach (string raw in lines)
                 {
                     string line = raw.TrimEnd();
                     if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
