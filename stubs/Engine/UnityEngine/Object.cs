@@ -177,9 +177,7 @@ namespace UnityEngine
         internal IEnumerator Routine;
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class HideInInspector : Attribute { }

@@ -16,7 +16,7 @@ namespace UnityEngine
 
         public Transform parent { get { return FParent; } }
 
-        public Transform root { get { return FParent == null ? this : FParent.root; } }
+        internal Transform root { get { return FParent == null ? this : FParent.root; } }
 
         public int childCount { get { return FChildren.Count; } }
 
