@@ -101,7 +101,7 @@ public class Fight_Tests : IDisposable
     [Fact]
     public void Punches_Cost_Stamina_Land_By_The_Table_And_Moves_Stay_In_Range()
     {
-        Fight(100, 0);
+        Fight(100, 50);
         float pp = TPlayer1_Bar.Instance.PPoint, hp = TPlayer0_Bar.Instance.HPoint;
         float cost = Me.Hook_Left_PPoint, damage = TPlayBoxer_Manger.Instance.Get_Hurt_Point(Me, TBoxer_Fighter.TAnime_Status.hook_left, Foe);
         Assert.Equal(150f, damage);
@@ -135,6 +135,9 @@ public class Fight_Tests : IDisposable
         Wait_Until(() => Foe.Move_Step == -1, 8f);
         Host.Run(11f);
         Assert.Equal(TPlayer1_Bar.Instance.Total_PPoint, TPlayer1_Bar.Instance.PPoint);
+
+        // Hit twice in a row, the computer guards against the next swing by itself.
+        Punch_Until(() => Foe.Is_Guard);
     }
 
     [Fact]
