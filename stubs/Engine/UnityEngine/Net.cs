@@ -42,7 +42,7 @@ namespace UnityEngine
     public class WWW
     {
         static readonly string[] Test_Domains = { ".example", ".test", ".invalid", ".localhost" };
-        public bool isDone { get; private set; }
+        internal bool isDone { get; private set; }
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
