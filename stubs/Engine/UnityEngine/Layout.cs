@@ -20,7 +20,7 @@ using UnityEngine;
 
 namespace Engine
 {
-    public static class Layout
+    internal static class Layout
     {
         static readonly Dictionary<string, GameObject> FPrefabs = new Dictionary<string, GameObject>();
         static Dictionary<string, Type> FTypes;
