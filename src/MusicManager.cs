@@ -67,14 +67,17 @@ public static class MusicManager
         Fader.Play(null, time, 0f);
     }
 
+    /// <summary>
+    /// Holds the music and its fades until unpause; a clip asked for meanwhile starts then.
+    /// </summary>
     public static void pause()
     {
-        Fader.Source.Pause();
+        Fader.Pause();
     }
 
     public static void unpause()
     {
-        Fader.Source.UnPause();
+        Fader.UnPause();
     }
 
     /// <summary>
@@ -87,6 +90,7 @@ public static class MusicManager
         float FFade_From, FFade_Time, FFade_Left;
         AudioClip FNext_Clip;
         bool FSwitching;
+        bool FPaused, FPlay_On_UnPause;
         float FIn_Time;
 
         void Awake()
@@ -118,6 +122,22 @@ public static class MusicManager
             }
         }
 
+        public void Pause()
+        {
+            FPaused = true;
+            Source.Pause();
+        }
+
+        public void UnPause()
+        {
+            FPaused = false;
+            if (FPlay_On_UnPause)
+                Source.Play();
+            else
+                Source.UnPause();
+            FPlay_On_UnPause = false;
+        }
+
         void Start_Fade(float from, float time)
         {
             FFade_From = from;
@@ -127,6 +147,7 @@ public static class MusicManager
         void Switch()
         {
             FSwitching = false;
+            FPlay_On_UnPause = false;
             Source.Stop();
             Source.clip = FNext_Clip;
             if (FNext_Clip == null) return;
@@ -137,12 +158,15 @@ public static class MusicManager
             }
             else
                 Source.volume = FVolume;
-            Source.Play();
+            if (FPaused)
+                FPlay_On_UnPause = true;
+            else
+                Source.Play();
         }
 
         void Update()
         {
-            if (FFade_Left <= 0f) return;
+            if (FFade_Left <= 0f || FPaused) return;
             FFade_Left -= Time.deltaTime;
             if (FFade_Left < 0f) FFade_Left = 0f;
             float _to = FSwitching ? 0f : FVolume;

@@ -42,18 +42,18 @@ public class TClient {
 	public class TRet_Login:TBase_Cmd {
 		public string Session_Id; //临时ID,当GS重启导致此ID过期时重登,分配一个新的号.
 		public TCmd_User_Data User_Data; //玩家基本资料.
-		public TRet_Login():base(TClient.Cmd_Id,Job_Ids.TRet_Login){}
+		public TRet_Login():base(Cmd_Id,Job_Ids.TRet_Login){}
 	} //TRet_Login
 	
 	//---------------------------------------------.
 	public class TReq_User_Data:TBase_Cmd {
 		public int UId;	//欲查看的玩家资料.
-		public TReq_User_Data():base(TClient.Cmd_Id,Job_Ids.TReq_User_Data) {
+		public TReq_User_Data():base(Cmd_Id,Job_Ids.TReq_User_Data) {
 		}
 	} //TReq_User_Data
 	public class TRet_User_Data:TBase_Cmd {
 		public TCmd_User_Data User_Data; //玩家基本资料.
-		public TRet_User_Data():base(TClient.Cmd_Id,Job_Ids.TRet_User_Data){}
+		public TRet_User_Data():base(Cmd_Id,Job_Ids.TRet_User_Data){}
 	} //TRet_User_Data
 	
 	// 当登陆游戏一段时间,UDP包丢失,SessionId过期时,执行Update_Login,升级为TReq_Login,而不必重新登陆.
@@ -63,7 +63,7 @@ public class TClient {
 		public string Binding_UID;		//Google.FaceBook的ID.
 		public string Binding_NickName;	//Google.FaceBook的昵称.
 		public string Binding_Image_Url;//Google.FaceBook的图像地址.
-		public TReq_Update_Login():base(TClient.Cmd_Id,Job_Ids.TReq_Update_Login) {
+		public TReq_Update_Login():base(Cmd_Id,Job_Ids.TReq_Update_Login) {
 		}
 	} //TReq_Update_Login;
 	public class TRet_Update_Login:TBase_Cmd {
@@ -77,19 +77,19 @@ public class TClient {
 		public bool Foryu_Chip_Flag;
 		public int[] Contacts_ary;	       //朋友订阅通知名单.
 		public int[] Blocks_ary;	       //黑名单.
-		public TRet_Update_Login():base(TClient.Cmd_Id,Job_Ids.TRet_Update_Login){}
+		public TRet_Update_Login():base(Cmd_Id,Job_Ids.TRet_Update_Login){}
 	} //TRet_Update_Login;
 
 	//---------------------------------------------.
 	public class TReq_Update_ProFile:TBase_Cmd { //更新个人资料.
 		public string NickName;
 		public int Image_Type; //-1,不更新图片,0,相机,1,相簿.
-		public TReq_Update_ProFile():base(TClient.Cmd_Id,Job_Ids.TReq_Update_ProFile) {
+		public TReq_Update_ProFile():base(Cmd_Id,Job_Ids.TReq_Update_ProFile) {
 		}
 	} //TReq_Update_ProFile;
 	public class TRet_Update_ProFile:TBase_Cmd {
 		public TCmd_User_Data User_Data; //玩家基本资料.
-		public TRet_Update_ProFile():base(TClient.Cmd_Id,Job_Ids.TRet_Update_ProFile){}
+		public TRet_Update_ProFile():base(Cmd_Id,Job_Ids.TRet_Update_ProFile){}
 	} //TRet_Update_ProFile;
 
 	//---------------------------------------------.

@@ -202,7 +202,7 @@ public class THelper
         if (_detla < 3 * 24 * 60 * 60)
             return _ts.Days + " days ago";
         else
-            return date.ToString("yyyy/MM/dd hh:mm:ss");
+            return date.ToString("yyyy/MM/dd HH:mm:ss");
     }
 
     static GameObject _getChild_GameObject(GameObject _obj, string _name) {

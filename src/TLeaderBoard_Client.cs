@@ -18,7 +18,7 @@ public class TLeaderBoard_Client
     public class TReq_LeaderBoard_Datas : TBase_Cmd
     {
         public TReq_LeaderBoard_Datas()
-            : base(TLeaderBoard_Client.Cmd_Id, Job_Ids.TReq_LeaderBoard_Datas)
+            : base(Cmd_Id, Job_Ids.TReq_LeaderBoard_Datas)
         {
         }
     }
@@ -36,7 +36,7 @@ public class TLeaderBoard_Client
         public string LeaderBoard_Update_DateTime;
 
         public TRet_LeaderBoard_Datas()
-            : base(TLeaderBoard_Client.Cmd_Id, Job_Ids.TRet_LeaderBoard_Datas)
+            : base(Cmd_Id, Job_Ids.TRet_LeaderBoard_Datas)
         {
         }
     }
@@ -46,7 +46,7 @@ public class TLeaderBoard_Client
         public int Rank;
 
         public TReq_LeaderBoard_Data()
-            : base(TLeaderBoard_Client.Cmd_Id, Job_Ids.TReq_LeaderBoard_Data)
+            : base(Cmd_Id, Job_Ids.TReq_LeaderBoard_Data)
         {
         }
     }
@@ -62,7 +62,7 @@ public class TLeaderBoard_Client
         public string Update_DateTime;
 
         public TRet_LeaderBoard_Data()
-            : base(TLeaderBoard_Client.Cmd_Id, Job_Ids.TRet_LeaderBoard_Data)
+            : base(Cmd_Id, Job_Ids.TRet_LeaderBoard_Data)
         {
         }
     }

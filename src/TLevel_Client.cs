@@ -56,7 +56,7 @@ public class TLevel_Client {
 
     public class TReq_Level_Data : TBase_Cmd
     {
-        public TReq_Level_Data() : base(TLevel_Client.Cmd_Id, Job_Ids.TReq_Level_Data) { }
+        public TReq_Level_Data() : base(Cmd_Id, Job_Ids.TReq_Level_Data) { }
     }
     public class TRet_Level_Data : TBase_Cmd
     {
@@ -78,7 +78,7 @@ public class TLevel_Client {
         public int Level_Point;
         public string Update_DateTime;
 
-        public TRet_Level_Data() : base(TLevel_Client.Cmd_Id, Job_Ids.TRet_Level_Data) { }
+        public TRet_Level_Data() : base(Cmd_Id, Job_Ids.TRet_Level_Data) { }
     }
     public void Req_Level_Data()
     {
@@ -121,7 +121,7 @@ public class TLevel_Client {
         public int Force_Point;
         public int Awake_Point;
 
-        public TReq_Update_Point() : base(TLevel_Client.Cmd_Id, Job_Ids.TReq_Update_Point) { }
+        public TReq_Update_Point() : base(Cmd_Id, Job_Ids.TReq_Update_Point) { }
     }
     public class TRet_Update_Point : TBase_Cmd
     {
@@ -135,7 +135,7 @@ public class TLevel_Client {
         public int Force_Point;
         public int Awake_Point;
 
-        public TRet_Update_Point() : base(TLevel_Client.Cmd_Id, Job_Ids.TRet_Update_Point) { }
+        public TRet_Update_Point() : base(Cmd_Id, Job_Ids.TRet_Update_Point) { }
     }
     /// <summary>
     /// Sends the full allocation for all six stats plus body type, as absolute values, not deltas.
@@ -174,13 +174,13 @@ public class TLevel_Client {
 
     public class TReq_Add_Point : TBase_Cmd
     {
-        public TReq_Add_Point() : base(TLevel_Client.Cmd_Id, Job_Ids.TReq_Add_Point) { }
+        public TReq_Add_Point() : base(Cmd_Id, Job_Ids.TReq_Add_Point) { }
     }
     public class TRet_Add_Point : TBase_Cmd
     {
         public int Add_Point;
         public int Point;
-        public TRet_Add_Point() : base(TLevel_Client.Cmd_Id, Job_Ids.TRet_Add_Point) { }
+        public TRet_Add_Point() : base(Cmd_Id, Job_Ids.TRet_Add_Point) { }
     }
     public void Req_Add_Point()
     {

@@ -65,7 +65,7 @@ public class TTitle_Client
 //------------------------------
   public class TReq_Title_Data : TBase_Cmd
   {
-    public TReq_Title_Data() : base(TTitle_Client.Cmd_Id, Job_Ids.TReq_Title_Data)
+    public TReq_Title_Data() : base(Cmd_Id, Job_Ids.TReq_Title_Data)
     {}
   }
   public void Req_Title_Data()
@@ -81,7 +81,7 @@ public class TTitle_Client
   public class TRet_Title_Data : TBase_Cmd
   {
     public int Enemy_CC;
-    public TRet_Title_Data() : base(TTitle_Client.Cmd_Id, Job_Ids.TRet_Title_Data)
+    public TRet_Title_Data() : base(Cmd_Id, Job_Ids.TRet_Title_Data)
     {
     }
   }

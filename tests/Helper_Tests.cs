@@ -19,7 +19,7 @@ public class Helper_Tests
         Assert.Equal("yesterday", Ago(TimeSpan.FromHours(30)));
         Assert.Equal("2 days ago", Ago(TimeSpan.FromHours(50)));
         DateTime old = new DateTime(2020, 3, 8, 15, 4, 5);
-        Assert.Equal(old.ToString("yyyy/MM/dd hh:mm:ss"), THelper.Print_DateTime(old));
+        Assert.Equal("2020/03/08 15:04:05", THelper.Print_DateTime(old));
 
         Assert.Equal("3 hours ago", THelper.Print_DateTime(DateTime.Now.AddHours(-3.2).ToString("yyyy-MM-dd HH:mm:ss")));
         Assert.Equal(string.Empty, THelper.Print_DateTime("not a date"));

@@ -260,8 +260,14 @@ public class Title_Tests : IDisposable
         Host.Run(0.3f);
         Assert.True(Shown("Power_Up_Plane"));
         Assert.Equal((0, 100, 3), (GameData.Instance.Point, GameData.Instance.Awake_Point, GameData.Instance.Speed_Point));
-        Host.Run(2.2f);
+        // The power-up sound pauses the music, even while the panel's new music is still fading in.
+        AudioSource music = Get<AudioSource>("MusicManager");
+        Host.Run(1f);
+        Assert.False(music.isPlaying);
+        Host.Run(1.2f);
         Assert.False(Shown("Power_Up_Plane"));
+        Assert.True(music.isPlaying);
+        Assert.Equal("bgm/strength", music.clip.name);
         Assert.Contains("sound sound/get_point", Host.Log);
         Assert.Equal(Color.green, Get<Text>("Speed_Point_Text").color);
     }

@@ -1,7 +1,7 @@
 // Stand-in for the game's server: an ASP.NET Core minimal API on 127.0.0.1. It takes the form that
 // TSend_Cmd posts (AppId, Session_Id, Cmd as JSON, optional ImageData) and answers each request job
-// with its reply job (TReq_X -> TRet_X, same Cmd_Id), as zlib-compressed JSON of
-// {Cmd_Id, Job_Id, Cmd}, computed from the request and from players kept in memory, which start
+// with its reply job (TReq_X -> TRet_X, its Service_Id as the reply's Cmd_Id), as zlib-compressed
+// JSON of {Cmd_Id, Job_Id, Cmd}, computed from the request and from players kept in memory, which start
 // from a JSON file. A request it cannot answer gets a reply without Cmd. Uploaded pictures are
 // served back at the Image_Url it hands out.
 using System;
@@ -97,7 +97,7 @@ public class TGame_Server
         try
         {
             JsonElement req = JsonDocument.Parse(cmd_json).RootElement;
-            cmd_id = req.GetProperty("Cmd_Id").GetString();
+            cmd_id = req.GetProperty("Service_Id").GetString();
             job_id = req.GetProperty("Job_Id").GetString();
             TPlayer owner = session_id != null && FSessions.TryGetValue(session_id, out TPlayer p) ? p : null;
             cmd = Job(job_id, new TRequest(req), owner, image, host);
