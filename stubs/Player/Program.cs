@@ -1,8 +1,9 @@
 // The player: Unity's part around the game's scripts. It loads the scene "Title", steps frames of
 // 1/30 s, and reads a player's input from standard input, one command a line:
 //   wait SECONDS | click NAME | press NAME | release NAME | key KEYCODE | mouse down|up
-//   type NAME TEXT | slide NAME VALUE | screen | quit
-// NAME is an object's name, or a path of names A/B when one name is not enough. It ends on
+//   type NAME TEXT | slide NAME VALUE | scroll NAME FRACTION | screen | quit
+// NAME is an object's name, or a path of names A/B when one name is not enough; NAME#N is the Nth
+// object of that name as screen lists them. It ends on
 // Application.Quit or at the end of its input. With --server PLAYERS_FILE it first starts the server
 // stand-in on this machine and points http_proxy at it.
 using System;
@@ -44,6 +45,7 @@ public static class Program
                         f.text = w.Length > 2 ? w[2] : string.Empty;
                         f.onEndEdit.Invoke(f.text);
                         break;
+                    case "scroll": if (!Host.Scroll(w[1], float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture))) Console.WriteLine("(" + w[1] + " does not scroll)"); break;
                     case "slide": Host.Find(w[1]).GetComponent<Slider>().value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture); break;
                     default: Console.WriteLine("(unknown command " + w[0] + ")"); continue;
                 }
@@ -69,7 +71,8 @@ public static class Program
     static bool Shows(GameObject g)
     {
         return g.activeInHierarchy && (g.transform.GetComponentsInChildren<Text>().Length + g.transform.GetComponentsInChildren<Selectable>().Length
-            + g.transform.GetComponentsInChildren<TBar>().Length + g.transform.GetComponentsInChildren<TBoxer_Fighter>().Length > 0
+            + g.transform.GetComponentsInChildren<TBar>().Length + g.transform.GetComponentsInChildren<TBoxer_Fighter>().Length
+            + g.transform.GetComponentsInChildren<THit_Particle>().Length > 0
             || (g.GetComponent<Image>() != null && g.GetComponent<Image>().sprite != null));
     }
 

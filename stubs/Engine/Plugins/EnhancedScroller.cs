@@ -1,7 +1,7 @@
 // Stand-in for the EnhancedScroller plug-in (EnhancedUI.EnhancedScroller): a vertical list that asks
 // its delegate for the cell count, sizes and views, shows the views of the cells inside its own
 // height, keeps views that leave the list for reuse by cellIdentifier under the "Container" child it
-// makes, and calls its two callbacks.
+// makes, and calls its two callbacks. The host's Scroll moves it as a finger drag would.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -51,6 +51,9 @@ namespace EnhancedUI.EnhancedScroller
                     GameObject go = new GameObject("Container", true, false);
                     FContainer = (RectTransform)go.transform;
                     FContainer.Attach(transform);
+                    FContainer.anchorMin = Vector2.zero;
+                    FContainer.anchorMax = Vector2.one;
+                    FContainer.sizeDelta = Vector2.zero;
                 }
                 return FContainer;
             }
@@ -76,6 +79,9 @@ namespace EnhancedUI.EnhancedScroller
             Scroll_To(dataIndex <= 0 || dataIndex > FOffsets.Count ? 0f : FOffsets[dataIndex - 1]);
         }
 
+        /// <summary>A finger drag to the fraction of the list (0 the top, 1 the bottom).</summary>
+        internal void Drag_To(float fraction) { Scroll_To(Math.Max(0f, Total - Viewport) * fraction); }
+
         void Scroll_To(float position)
         {
             FPosition = Math.Max(0f, Math.Min(position, Total - Viewport));
@@ -94,6 +100,16 @@ namespace EnhancedUI.EnhancedScroller
                     FActive.Add(view);
                     if (cellViewVisibilityChanged != null) cellViewVisibilityChanged(view);
                 }
+            }
+            // Each shown cell spans the list's width, at its place below the top as scrolled.
+            foreach (EnhancedScrollerCellView v in FActive)
+            {
+                RectTransform r = (RectTransform)v.transform;
+                float top = v.FData_Index == 0 ? 0 : FOffsets[v.FData_Index - 1], size = FOffsets[v.FData_Index] - top;
+                r.anchorMin = new Vector2(0, 1);
+                r.anchorMax = Vector2.one;
+                r.sizeDelta = new Vector2(0, size);
+                r.anchoredPosition = new Vector2(0, FPosition - top - size / 2);
             }
             if (scrollerScrolled != null) scrollerScrolled(this, new Vector2(0, Total <= Viewport ? 0 : FPosition / (Total - Viewport)), FPosition);
         }

@@ -270,29 +270,60 @@ namespace Engine
 
         public static void Mouse(bool down) { Input.FMouse = down; }
 
-        /// <summary>An object by name, or by a path of names "A/B/C" where each name is a descendant of the one before.</summary>
+        /// <summary>An object by name, or by a path of names "A/B/C" where each name is a descendant of the one before; "NAME#N" is the Nth of that name in tree order.</summary>
         public static GameObject Find(string path)
         {
             IEnumerable<GameObject> scope = Objects();
             GameObject found = null;
             foreach (string part in path.Split('/'))
             {
-                found = scope.FirstOrDefault(g => g.name == part && g.activeInHierarchy)
-                    ?? scope.FirstOrDefault(g => g.name == part);
+                int hash = part.LastIndexOf('#');
+                int n = hash > 0 && int.TryParse(part.Substring(hash + 1), out int k) && k > 0 ? k : 0;
+                string name = n > 0 ? part.Substring(0, hash) : part;
+                int skip = Math.Max(n - 1, 0);
+                found = scope.Where(g => g.name == name && g.activeInHierarchy).Skip(skip).FirstOrDefault()
+                    ?? scope.Where(g => g.name == name).Skip(skip).FirstOrDefault();
                 if (found == null) throw new InvalidOperationException("no object " + path);
                 scope = Tree(found).Skip(1);
             }
             return found;
         }
 
-        /// <summary>A tap on a button: it reaches the button only while it is active and interactable.</summary>
+        /// <summary>A tap on a button: it reaches the button only while it is active, interactable and not covered.</summary>
         public static bool Click(string path) { return Click(Find(path)); }
 
         public static bool Click(GameObject go)
         {
             Button b = go.GetComponent<Button>();
-            if (b == null || !b.gameObject.activeInHierarchy || !b.interactable) return false;
+            if (b == null || !b.gameObject.activeInHierarchy || !b.interactable || Covered(go)) return false;
             b.onClick.Invoke();
+            return true;
+        }
+
+        /// <summary>Whether an active Image drawn after the object (later in tree order, not its own child) lies over its centre, where a tap lands.</summary>
+        static bool Covered(GameObject go)
+        {
+            if (!(go.transform is RectTransform rt)) return false;
+            Rect r = rt.WorldRect;
+            float x = r.x + r.width / 2, y = r.y + r.height / 2;
+            List<GameObject> all = Objects().ToList();
+            foreach (GameObject g in all.Skip(all.IndexOf(go) + Tree(go).Count()))
+            {
+                Image i = g.GetComponent<Image>();
+                if (i == null || i.sprite == null || !i.enabled || !g.activeInHierarchy || !(g.transform is RectTransform gt)) continue;
+                Rect c = gt.WorldRect;
+                if (x >= c.xMin && x <= c.xMax && y >= c.yMin && y <= c.yMax) return true;
+            }
+            return false;
+        }
+
+        /// <summary>A finger drag on a list: moves its EnhancedScroller to the fraction of its length (0 the top, 1 the bottom).</summary>
+        public static bool Scroll(string path, float fraction)
+        {
+            GameObject go = Find(path);
+            EnhancedUI.EnhancedScroller.EnhancedScroller s = go.GetComponent<EnhancedUI.EnhancedScroller.EnhancedScroller>();
+            if (s == null || !go.activeInHierarchy) return false;
+            s.Drag_To(fraction);
             return true;
         }
 
@@ -304,7 +335,7 @@ namespace Engine
         {
             GameObject go = Find(path);
             EventTrigger t = go.GetComponent<EventTrigger>();
-            if (t == null || !go.activeInHierarchy) return;
+            if (t == null || !go.activeInHierarchy || Covered(go)) return;
             foreach (EventTrigger.Entry e in t.triggers.ToArray())
                 if (e.eventID == type) e.callback.Invoke(new PointerEventData());
         }

@@ -8,7 +8,8 @@
 // (x, y, z), #RRGGBB or #RRGGBBAA, sprite:PATH or clip:PATH (blank art), prefab:PATH (a Resources
 // layout), @NAME (an object of this layout, or its component of the field's type), or [VALUE, ...].
 // An Animator lists its states instead of fields, the first being entered when it starts:
-//   Animator(STATE=LENGTH [loop] [METHOD@TIME ...]; ...)
+//   Animator(STATE=LENGTH [loop] [sprite:PATH] [METHOD@TIME ...]; ...)
+// A state's sprite is the picture the object's Image shows while the state plays.
 // Lines starting with # are comments.
 using System;
 using System.Collections.Generic;
@@ -136,6 +137,7 @@ namespace Engine
                 foreach (string word in part.Substring(eq + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
                 {
                     if (word == "loop") s.Loop = true;
+                    else if (word.StartsWith("sprite:")) s.Sprite = Resources.Load<Sprite>(word.Substring(7));
                     else if (word.Contains('@'))
                     {
                         string[] ev = word.Split('@');

@@ -160,6 +160,7 @@ namespace UnityEngine
             public string Name;
             public float Length = 1f;
             public bool Loop;
+            public Sprite Sprite;
             public List<(float Time, string Method)> Events = new List<(float, string)>();
         }
 
@@ -181,7 +182,12 @@ namespace UnityEngine
 
         internal void Enter_First_State() { Enter(FStates.Count > 0 ? FStates[0] : null); }
 
-        void Enter(TState s) { FCurrent = s; FTime = 0; FFired = 0; FStopped = false; }
+        void Enter(TState s)
+        {
+            FCurrent = s; FTime = 0; FFired = 0; FStopped = false;
+            UnityEngine.UI.Image image = GetComponent<UnityEngine.UI.Image>();
+            if (image != null && FStates.Exists(x => x.Sprite != null)) image.sprite = s.Sprite;
+        }
 
         TState State(string name) { return FStates.Find(s => s.Name == name); }
 
