@@ -38,16 +38,23 @@ public class Sign_In_Tests : IDisposable
     [Fact]
     public void Facebook_Button_Logs_In_With_The_Account_And_Out_Again()
     {
-        Environment.SetEnvironmentVariable("FACEBOOK_ACCOUNT", "fb123:Joe Fist");
         Title();
+        // The account's picture is one that the server stand-in serves.
+        TClient.Instance.Req_Update_ProFile("Champ", 0, new Texture2D(3, 2, TextureFormat.ARGB32, false).EncodeToPNG());
+        Host.Run(0.3f);
+        Environment.SetEnvironmentVariable("FACEBOOK_ACCOUNT", "fb123:Joe Fist:" + TUsers.Instance.Owner.Image_Url);
         Press("FaceBook_Button");
         Assert.Equal(("FacebookPlayer", "fb123", "Joe Fist"), (TClient.Instance.Binding_Account, TClient.Instance.Binding_UID, TClient.Instance.Binding_NickName));
         Assert.Equal("https://graph.facebook.com/fb123/picture?width=128&height=128", TClient.Instance.Binding_Image_Url);
         Assert.Equal((10, "Joe Fist"), (TUsers.Instance.Owner.Id, TUsers.Instance.Owner.NickName));
         Assert.True(Shown("FaceBook_ProFile_Image") && Shown("FaceBook_Login_Image1"));
         Assert.False(Shown("FaceBook_Login_Image0"));
-        // The graph address fails as a network error, so the default picture shows.
-        Assert.Equal("image/default_profile", Get<Image>("FaceBook_ProFile_Image").sprite.name);
+        // The Graph answers the account's picture address, and that picture is downloaded and scaled.
+        Assert.Equal((100, 100), (Get<Image>("FaceBook_ProFile_Image").sprite.texture.width, Get<Image>("FaceBook_ProFile_Image").sprite.texture.height));
+        Host.Click("Options_Button");
+        Host.Run(0.5f);
+        Assert.Equal(100, Get<Image>("Options_Plane/ProFile_Image").sprite.texture.width);
+        Host.Click("Options_Plane/Back_Button");
 
         Press("FaceBook_Button");
         Assert_Guest();

@@ -1,6 +1,8 @@
 // Stand-in for the Facebook SDK (Facebook.Unity). Init completes at once; a login succeeds with the
-// stand-in account that the setting FACEBOOK_ACCOUNT gives as "ID:NAME", and is cancelled when it is
-// not set; API("/me") answers that account's id and name; LogOut ends the login.
+// stand-in account that the setting FACEBOOK_ACCOUNT gives as "ID:NAME[:PICTURE_URL]", and is
+// cancelled when it is not set; API("/me") answers that account's id and name; LogOut ends the login.
+// WWW hands it the Graph's picture requests (graph.facebook.com/ID/picture), which it answers with
+// the account's picture address.
 using System;
 using System.Collections.Generic;
 
@@ -40,7 +42,7 @@ namespace Facebook.Unity
             get
             {
                 string a = Environment.GetEnvironmentVariable("FACEBOOK_ACCOUNT");
-                return string.IsNullOrEmpty(a) || !a.Contains(':') ? null : a.Split(':', 2);
+                return string.IsNullOrEmpty(a) || !a.Contains(':') ? null : a.Split(':', 3);
             }
         }
 
@@ -60,6 +62,14 @@ namespace Facebook.Unity
         }
 
         public static void LogOut() { IsLoggedIn = false; }
+
+        /// <summary>The Graph's answer to ID/picture: {"data":{"url":PICTURE_URL}} for the account's id when it has a picture, else null (an unknown user).</summary>
+        internal static string Picture(Uri uri)
+        {
+            string[] account = Account;
+            if (account == null || account.Length < 3 || uri.AbsolutePath != "/" + account[0] + "/picture") return null;
+            return SimpleJson.SimpleJson.SerializeObject(new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", account[2] } } } });
+        }
 
         internal static void Reset() { IsInitialized = IsLoggedIn = false; }
 

@@ -2,7 +2,8 @@
 // machine. Loopback addresses are asked directly; names under the reserved test domains (.example,
 // .test, .invalid, .localhost), such as the game's server name, go through the proxy that the
 // standard http_proxy setting names, which must itself be on this machine; every other host, and
-// those names without the setting, fail as a network error and nothing is sent.
+// those names without the setting, fail as a network error and nothing is sent. The Facebook Graph's
+// picture requests are answered by the Facebook stand-in.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -72,6 +73,13 @@ namespace UnityEngine
         void Fetch(string url, WWWForm form)
         {
             Uri uri = new Uri(url);
+            if (uri.Host == "graph.facebook.com")
+            {
+                string answer = Facebook.Unity.FB.Picture(uri);
+                if (answer == null) error = "404 Not Found";
+                else bytes = System.Text.Encoding.UTF8.GetBytes(answer);
+                return;
+            }
             HttpClientHandler handler = new HttpClientHandler { UseProxy = false };
             if (!uri.IsLoopback)
             {
