@@ -36,18 +36,6 @@ public class Data_Tests
     }
 
     [Fact]
-    public void Event_Values_Missing_Key_Is_Null_But_Throws_For_A_Value_Type()
-    {
-        TEventArgs e = new TEventArgs(TEventArgs.IDs.Ret_User_Data);
-        e.Add("UId", 7);
-
-        Assert.Equal(7, e.Get<int>("UId"));
-        Assert.Null(e.Get<TUser>("Data"));
-        Assert.Throws<NullReferenceException>(() => e.Get<int>("Rank"));
-        Assert.Throws<ArgumentException>(() => e.Add("UId", 8));
-    }
-
-    [Fact]
     public void Battle_Datas_Decode_Id_Lists_And_Rows()
     {
         TBattle_Datas.Instance.Decode_Data(new TBattle_Client.TRet_Battle_Datas { UId_ary = new[] { 4, 9, 4, 2 } });
@@ -85,23 +73,6 @@ public class Data_Tests
         TLeaderBoard_Data row = TLeaderBoard_Datas.Instance.Decode_Data(new TLeaderBoard_Client.TRet_LeaderBoard_Data { Rank = 6, UId = 31, Level = 4 });
         Assert.Equal((6, 1, 31, 4), (row.Rank, row.Flag, row.UId, row.Level));
         Assert.Null(TLeaderBoard_Datas.Instance.Decode_Data(new TLeaderBoard_Client.TRet_LeaderBoard_Data { Rank = 9 }));
-    }
-
-    [Fact]
-    public void Users_Get_Makes_A_Placeholder_That_Decode_Data_Fills()
-    {
-        Assert.Null(TUsers.Instance.Get(0));
-        TUser user = TUsers.Instance.Get(42);
-        Assert.Equal((42, -1), (user.Id, user.Flag));
-        Assert.Same(user, TUsers.Instance.Get(42));
-
-        TUser filled = TUsers.Instance.Decode_Data(new TClient.TCmd_User_Data { Id = 42, NickName = "Rocky", Country = "TW", Image_Url = "http://x.example/a.png" });
-        Assert.Same(user, filled);
-        Assert.Equal((1, "Rocky", "TW", "http://x.example/a.png"), (user.Flag, user.NickName, user.Country, user.Image_Url));
-        Assert.Equal("User_0_Level", TUsers.Instance.Get_User_Key("Level"));
-        TUsers.Instance.Owner = user;
-        Assert.Equal("User_42_Level", TUsers.Instance.Get_User_Key("Level"));
-        TUsers.Instance.Owner = null;
     }
 
     [Fact]

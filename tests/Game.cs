@@ -89,11 +89,10 @@ static class Game
         return seen;
     }
 
-    /// <summary>Logs in as the device's guest and returns the owner.</summary>
-    public static TUser Login()
+    /// <summary>Logs in as the device's guest.</summary>
+    public static void Login()
     {
         TClient.Instance.Req_Login();
         if (Wait(TEventArgs.IDs.Ret_Login) == null) throw new InvalidOperationException("no login");
-        return TUsers.Instance.Owner;
     }
 }

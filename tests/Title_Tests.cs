@@ -219,7 +219,15 @@ public class Title_Tests : IDisposable
         Assert.Equal(new[] { "1st", "2nd", "3rd" }, rows.Select(r => Cell_Text(r, "Index_Text")));
         Assert.Equal(new[] { "Iron", "Sugar", "Champ" }, rows.Select(r => Cell_Text(r, "NickName_Text")));
         Assert.Equal("ID:1", Cell_Text(rows[0], "Id_Text"));
-        Assert.Equal(1, TLeaderBoard_Datas.Instance.Get_By_Rank(1).Flag);
+        TLeaderBoard_Data first = TLeaderBoard_Datas.Instance.Get_By_Rank(1);
+        Assert.Equal(1, first.Flag);
+
+        // The same board time keeps the rows fetched before.
+        Host.Key(KeyCode.Escape);
+        Host.Step(0.1f);
+        Host.Click("LeaderBoard_Button");
+        Host.Run(1.5f);
+        Assert.Same(first, TLeaderBoard_Datas.Instance.Get_By_Rank(1));
     }
 
     [Fact]

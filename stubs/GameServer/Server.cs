@@ -49,7 +49,7 @@ public class TGame_Server
     readonly Dictionary<string, TPlayer> FSessions = new Dictionary<string, TPlayer>();
     readonly Dictionary<int, byte[]> FImages = new Dictionary<int, byte[]>();
 
-    public TGame_Server(string players_file)
+    TGame_Server(string players_file)
     {
         FData = JsonSerializer.Deserialize<TPlayers_File>(File.ReadAllText(players_file), Options);
     }
@@ -90,7 +90,7 @@ public class TGame_Server
     static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
 
     /// <summary>The envelope's JSON: the reply job with its Cmd, or without Cmd when the request cannot be answered.</summary>
-    public string Answer(string session_id, string cmd_json, byte[] image, string host)
+    string Answer(string session_id, string cmd_json, byte[] image, string host)
     {
         string cmd_id = null, job_id = null;
         object cmd = null;

@@ -15,7 +15,7 @@ namespace SimpleJson
         public override string ToString() { return SimpleJson.SerializeObject(this); }
     }
 
-    public class JsonArray : List<object>
+    internal class JsonArray : List<object>
     {
         public override string ToString() { return SimpleJson.SerializeObject(this); }
     }

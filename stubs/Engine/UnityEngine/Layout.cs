@@ -4,9 +4,9 @@
 //
 //   NAME [(inactive)]: COMPONENT COMPONENT(field=VALUE; field=VALUE) ...
 //
-// A COMPONENT is a type name. A VALUE is a number, true/false, a word or "text", (x, y) or
-// (x, y, z), #RRGGBB or #RRGGBBAA, sprite:PATH or clip:PATH (blank art), prefab:PATH (a Resources
-// layout), @NAME (an object of this layout, or its component of the field's type), or [VALUE, ...].
+// A COMPONENT is a type name. A VALUE is a number, a word or "text", (x, y), #RRGGBB, sprite:PATH
+// or clip:PATH (blank art), prefab:PATH (a Resources layout), @NAME (an object of this layout, or
+// its component of the field's type), or [VALUE, ...].
 // An Animator lists its states instead of fields, the first being entered when it starts:
 //   Animator(STATE=LENGTH [loop] [sprite:PATH] [METHOD@TIME ...]; ...)
 // A state's sprite is the picture the object's Image shows while the state plays.
@@ -193,19 +193,15 @@ namespace Engine
                 return t == typeof(Transform) || t == typeof(RectTransform) ? go.transform : go.FComponents.First(c => t.IsInstanceOfType(c));
             }
             if (t == typeof(string)) return s.Trim('"');
-            if (t == typeof(bool)) return bool.Parse(s);
-            if (t == typeof(int)) return int.Parse(s, CultureInfo.InvariantCulture);
             if (t == typeof(float)) return F(s);
-            if (t.IsEnum) return Enum.Parse(t, s);
             if (t == typeof(Color))
             {
                 string h = s.TrimStart('#');
                 Func<int, float> b = i => int.Parse(h.Substring(i, 2), NumberStyles.HexNumber) / 255f;
-                return new Color(b(0), b(2), b(4), h.Length >= 8 ? b(6) : 1f);
+                return new Color(b(0), b(2), b(4));
             }
             string[] n = s.Trim('(', ')').Split(',');
             if (t == typeof(Vector2)) return new Vector2(F(n[0]), F(n[1]));
-            if (t == typeof(Vector3)) return new Vector3(F(n[0]), F(n[1]), n.Length > 2 ? F(n[2]) : 0f);
             throw new InvalidDataException("layout: no value of type " + t.Name + " from " + s);
         }
     }
