@@ -300,7 +300,7 @@ namespace Engine
             return true;
         }
 
-        /// <summary>Whether an active Image drawn after the object (later in tree order, not its own child) lies over its centre, where a tap lands.</summary>
+        /// <summary>Whether an active Image with a picture, drawn after the object (later in tree order, not its own child), lies over its centre, where a tap lands.</summary>
         static bool Covered(GameObject go)
         {
             if (!(go.transform is RectTransform rt)) return false;
