@@ -115,6 +115,7 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         float Target_Value = Mathf.Clamp01((Index + 1) * gap);
 
         tweener = DOTween.To(() => ScrollValue, v => { ScrollValue = v; OnItemCentered(Index); }, Target_Value, time).SetEase(ease);
+        Old_ScrollValue = Target_Value;
     }
 
     public void ScrollTo_Prv()
@@ -125,5 +126,6 @@ public class SnapScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         float Target_Value = Mathf.Clamp01((Index - 1) * gap);
 
         tweener = DOTween.To(() => ScrollValue, v => { ScrollValue = v; OnItemCentered(Index); }, Target_Value, time).SetEase(ease);
+        Old_ScrollValue = Target_Value;
     }
 }

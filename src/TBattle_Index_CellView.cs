@@ -213,8 +213,8 @@ public class TBattle_Index_CellView : EnhancedScrollerCellView
             TUser usr = TUsers.Instance.Get(this.FData.UId);
             // Loaded battle data still waits for a loaded profile before drawing.
             FUpdate_Flag = (usr != null) && (usr.Flag > 0);
-            Contect_Object.gameObject.SetActive(true);
-            Busy_Image.Hiden();
+            Contect_Object.gameObject.SetActive(FUpdate_Flag);
+            if (FUpdate_Flag) Busy_Image.Hiden(); else Busy_Image.Show();
         }
     }
 

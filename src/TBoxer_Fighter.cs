@@ -301,11 +301,11 @@ public class TBoxer_Fighter : MonoBehaviour
         if (Idle_Flag)
             return;
 
-        if (FMove_Time1 >= Time.time)
+        if (FMove_Time1 + Time.deltaTime >= Time.time)
         {
-            // The factor falls from 1 to 0 over the move, so easing goes from start to target.
-            // Only x moves.
-            float _factor = (FMove_Time1 - Time.time) / FMove_Time0;
+            // The factor falls from 1 to 0 over the move, so easing goes from start to target;
+            // the first frame past the end lands on the target. Only x moves.
+            float _factor = Mathf.Max(0f, (FMove_Time1 - Time.time) / FMove_Time0);
             float _from = FMove_Pos0.x;
             float _to = FMove_Pos1.x;
             float _pos_x = Mathfx.easeInOutBack(_from, _to, 1.0f - _factor);

@@ -154,13 +154,14 @@ public class TClient {
 		return null;
 	}
 	/// <summary>
-	/// A non-null sprite replaces any entry already stored under the same hashed address.
+	/// A non-null sprite replaces any entry already stored under the same hashed address; a null one
+	/// keeps it.
 	/// </summary>
 	public void Add_Url_Sprite(string _url,Sprite _spr) {
 		string _key=THelper.MD5Hash(_url);
 		Sprite _check=Get_Url_Sprite(_url);
 		if(_spr==null) {
-			FUrl_Sprite_Dict.Add(_key,_spr);
+			FUrl_Sprite_Dict[_key]=_check;
 		}else{
 			FUrl_Sprite_Dict[_key]=_spr;
 		} //if(_spr==null);
@@ -268,6 +269,7 @@ public class TClient {
 	//--------------------------------------.
 	TEventArgs OnRet_Update_ProFile(string _str) {
 		TRet_Update_ProFile e=SimpleJson.SimpleJson.DeserializeObject<TRet_Update_ProFile>(_str);
+		if(e==null) { return null; }
 		TUser _user=TUsers.Instance.Decode_Data(e.User_Data);
 		TEventArgs _ret_e=new TEventArgs(TEventArgs.IDs.Ret_Update_ProFile);
 		_ret_e.Add("UId",_user.Id);

@@ -331,7 +331,7 @@ public class THelper
             return mGlobalVolume;
         }
         set {
-            if (mGlobalVolume != value) {
+            if (soundVolume != value) {
                 mLoaded = true;
                 mGlobalVolume = value;
                 PlayerPrefs.SetFloat("Sound", value);
@@ -367,6 +367,7 @@ public class THelper
     }
 
     public static void StopMusic() {
+        FMusic_name = string.Empty;
         MusicManager.stop(0f);
     }
 
@@ -408,7 +409,7 @@ public class THelper
     static bool FPauseMusic = false;
 
     public static AudioSource PlaySound(AudioClip clip) {
-        return PlaySound(clip, THelper.Sound_Volume);
+        return PlaySound(clip, 1f);
     }
 
     public static AudioSource PlaySound(AudioClip clip, float volume) {
@@ -683,7 +684,9 @@ public class THelper
             case 1: _string = "1st"; break;
             case 2: _string = "2nd"; break;
             case 3: _string = "3rd"; break;
-            default: _string = _rank.ToString() + "th"; break;
+            default:
+                int _last = (_rank % 100 >= 11 && _rank % 100 <= 13) ? 0 : _rank % 10;
+                _string = _rank.ToString() + (_last == 1 ? "st" : _last == 2 ? "nd" : _last == 3 ? "rd" : "th"); break;
         }
         return _string;
     }

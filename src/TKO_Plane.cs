@@ -422,6 +422,7 @@ public class TKO_Plane : MonoBehaviour {
     /// </summary>
     private System.Collections.IEnumerator ShowBanner(string _scence_name) {
         TBusy_Window.Instance.Show();
+        this.FShow_Ads_Time = 0f;
         if (this.FShow_Ads_Delay == 0f) {
             THelper.ShowBanner(true);
             this.FShow_Ads_Delay = Time.time;

@@ -164,8 +164,8 @@ public class TLeaderBoard_Index_CellView : EnhancedScrollerCellView
             // Data that has already arrived is repainted only when its user record is loaded.
             FUpdate_Flag = _user != null && _user.Flag > 0;
 
-            Contect_Object.gameObject.SetActive(true);
-            Busy_Image.Hiden();
+            Contect_Object.gameObject.SetActive(FUpdate_Flag);
+            if (FUpdate_Flag) Busy_Image.Hiden(); else Busy_Image.Show();
         }
     }
 

@@ -132,6 +132,7 @@ public class TOptions_Plane:MonoBehaviour
 			ID_Text                     .text                       = string.Format( "{0}", user.Id );
 			NickName_InputField         .text                       = user.NickName;
 			NickName_InputField         .interactable               = true;
+			ProFile_Image_Button        .interactable               = true;
 
 			// Google Play connection takes priority over a Facebook login when both hold.
 			if( SA_Singleton<GooglePlayConnection>.Instance.IsConnected )
@@ -157,6 +158,7 @@ public class TOptions_Plane:MonoBehaviour
 			ID_Text                     .text                       = string.Empty;
 			NickName_InputField         .text                       = string.Empty;
 			NickName_InputField         .interactable               = false;
+			ProFile_Image_Button        .interactable               = false;
 			
 			Binding_Text                .text                       = string.Empty;
 			
@@ -279,9 +281,8 @@ public class TOptions_Plane:MonoBehaviour
 
 			Vector2 tSize               = new Vector2( texture.width, texture.height );
 			
-			// The pivot is passed in pixels (64, 64) here, not the normalized 0..1 range
-			// Sprite.Create takes.
-			tImage.sprite               = Sprite.Create( texture, new Rect( 0, 0, tSize.x, tSize.y ), new Vector2( tSize.x / 2, tSize.y / 2 ), 100.0f );
+			// The pivot is the centre, in the normalized 0..1 range Sprite.Create takes.
+			tImage.sprite               = Sprite.Create( texture, new Rect( 0, 0, tSize.x, tSize.y ), new Vector2( 0.5f, 0.5f ), 100.0f );
 
 			TClient.Instance.Req_Update_ProFile( TUsers.Instance.Owner.NickName, 0, ProFile_Image.Image_Bytes );
 		}

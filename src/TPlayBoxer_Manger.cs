@@ -615,8 +615,8 @@ public class TPlayBoxer_Manger : MonoBehaviour
 			if (_attacker.Move_Step == 0) {
 				if (_victim.Move_Step == -1) {
 					switch (_status) {
-					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+					case TBoxer_Fighter.TAnime_Status.hook_left:
+						aHurt_PPonit = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
 						aHurt_PPonit = _attacker.Jab_HPoint;

@@ -48,6 +48,7 @@ public class TProFile_Image : MonoBehaviour
 
         if (FUpdate_Flag) {
             FUpdate_Flag = false;
+            StopAllCoroutines();
             if (THelper.IsUrl(FImage_Url)) {
                 StartCoroutine(DownloadImage(FImage_Url));
             } else {
@@ -106,6 +107,8 @@ public class TProFile_Image : MonoBehaviour
                     _url = _data["url"] as string;
                 }  catch  {
                     error =true;
+                    Self_Image.sprite = FProFile_Sprite;
+                    FFader_Time =0.125f;
                 }
             } else {
                 if (Error_Url_List ==null)

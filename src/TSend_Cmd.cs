@@ -102,6 +102,7 @@ public class TSend_Cmd : MonoBehaviour
         else {
             TDiscount_Window.Instance.Show();
         }
+        WWW.Dispose();
     }
 
     public static void Add_OnCmdEvent(string cmd_id, TOnCmdEvent_Func func) {

@@ -133,6 +133,14 @@ public class Fight_Tests : IDisposable
 
         // The computer follows the player's step by itself; the stamina bar refills over the restore time.
         Wait_Until(() => Foe.Move_Step == -1, 8f);
+        // One step to the computer's side, a left hook lands and a right hook misses.
+        Host.Press("Move_Right_Button");
+        Host.Step(0.001f);
+        Host.Release("Move_Right_Button");
+        Host.Step(0.2f);
+        Assert.Equal((0, -1, false), (Me.Move_Step, Foe.Move_Step, Foe.Is_Guard));
+        TPlayBoxer_Manger manager = TPlayBoxer_Manger.Instance;
+        Assert.Equal((Me.Hook_Left_HPoint, 0f), (manager.Get_Hurt_Point(Me, TBoxer_Fighter.TAnime_Status.hook_left, Foe), manager.Get_Hurt_Point(Me, TBoxer_Fighter.TAnime_Status.hook_right, Foe)));
         Host.Run(11f);
         Assert.Equal(TPlayer1_Bar.Instance.Total_PPoint, TPlayer1_Bar.Instance.PPoint);
 

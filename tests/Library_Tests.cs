@@ -75,6 +75,14 @@ public class Library_Tests
         snap.ScrollTo_Prv();
         Host.Step(0.6f);
         Assert.Equal(0.5f, scroll.horizontalNormalizedPosition, 4);
+        // After a press on next, a short drag back settles on the stop before.
+        snap.ScrollTo_Next();
+        Host.Step(0.6f);
+        snap.OnBeginDrag(new PointerEventData());
+        scroll.horizontalNormalizedPosition = 0.7f;
+        snap.OnEndDrag(new PointerEventData());
+        Host.Step(0.6f);
+        Assert.Equal(0.5f, scroll.horizontalNormalizedPosition, 4);
 
         // A new drag stops a running snap; a drag back settles on the stop before.
         snap.ScrollTo_Next();
@@ -91,6 +99,31 @@ public class Library_Tests
 
         snap.Index = 4;
         Assert.Equal(1f, scroll.horizontalNormalizedPosition);
+    }
+
+    [Fact]
+    public void A_Failed_Picture_Recorded_Twice_Keeps_The_Sprite_Cached_For_Its_Address()
+    {
+        Sprite picture = Sprite.Create(new Texture2D(2, 2, TextureFormat.ARGB32, false), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+        TClient.Instance.Add_Url_Sprite("http://pictures.example/1", null);
+        TClient.Instance.Add_Url_Sprite("http://pictures.example/1", null);
+        Assert.Null(TClient.Instance.Get_Url_Sprite("http://pictures.example/1"));
+        TClient.Instance.Add_Url_Sprite("http://pictures.example/2", picture);
+        TClient.Instance.Add_Url_Sprite("http://pictures.example/2", null);
+        Assert.Same(picture, TClient.Instance.Get_Url_Sprite("http://pictures.example/2"));
+    }
+
+    [Fact]
+    public void Music_Stopped_Plays_Again_When_Asked_For_By_The_Same_Name()
+    {
+        THelper.PlayMusic("bgm/title");
+        Host.Step(0.1f);
+        THelper.StopMusic();
+        Host.Step(0.1f);
+        Assert.False(THelper.isPlayMusic());
+        THelper.PlayMusic("bgm/title");
+        Host.Step(0.1f);
+        Assert.True(THelper.isPlayMusic());
     }
 
     [Fact]

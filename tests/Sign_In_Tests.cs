@@ -144,5 +144,12 @@ public class Sign_In_Tests : IDisposable
         Host.Click("Options_Button");
         Host.Run(0.3f);
         Assert.Equal(100, Get<Image>("Options_Plane/ProFile_Image").sprite.texture.width);
+
+        // Without an owner no photo is picked.
+        TUsers.Instance.Owner = null;
+        Host.Click("Options_Plane/Back_Button");
+        Host.Click("Options_Button");
+        Host.Run(0.3f);
+        Assert.False(Host.Click("Options_Plane/ProFile_Image"));
     }
 }

@@ -231,6 +231,31 @@ public class Title_Tests : IDisposable
     }
 
     [Fact]
+    public void A_Row_Shown_Again_Waits_Behind_Its_Busy_Image_Until_Its_Player_Is_Loaded()
+    {
+        string many = Game.Players.Replace("\n      ] }", string.Concat(Enumerable.Range(20, 8).Select(i => ", { \"Id\": " + i + ", \"NickName\": \"P" + i + "\", \"Level\": 1, \"Times\": 1, \"Body_Type\": 0 }")) + " ] }");
+        foreach (var (button, list, reply) in new[] { ("Play_Button", "Battle_Plane/Scroller", TEventArgs.IDs.Ret_Battle_Data), ("LeaderBoard_Button", "LeaderBoard_Plane/Scroller", TEventArgs.IDs.Ret_LeaderBoard_Data) })
+        {
+            Fresh();
+            Restart_Server(many);
+            Title();
+            Host.Click(button);
+            Host.Run(1.5f);
+            Func<int> drawn = () => Host.Objects().Count(g => g.activeInHierarchy && g.name == "Contect_Object" && g.transform.parent.name.Contains("Index"));
+            // The rows below ask for their data; rows whose data has come, but not yet their players, come back into view.
+            Host.Scroll(list, 1f);
+            int loaded = drawn();
+            for (int i = 0; i < 10 && !TEventArgs.EventQueue.Any(e => e.ID == reply); i++) Host.Step(1f / 30f);
+            Assert.Contains(TEventArgs.EventQueue, e => e.ID == reply);
+            Host.Scroll(list, 0f);
+            Host.Scroll(list, 1f);
+            Assert.Equal(loaded, drawn());
+            Host.Run(1f);
+            Assert.Equal(10, drawn());
+        }
+    }
+
+    [Fact]
     public void Strength_Points_Are_Added_And_Removed_Within_The_Rules_And_OK_Sends_Them()
     {
         Title();
@@ -341,6 +366,8 @@ public class Title_Tests : IDisposable
         Assert.DoesNotContain(Host.Log.Skip(logged), l => l.StartsWith("sound"));
         Get<Slider>("Sound_Slider").value = 0.5f;
         Assert.False(Shown("Sound_Disabled_Image"));
+        Host.Click("Options_Plane/Back_Button");
+        Assert.Contains("sound sound/press_button at 0.5", Host.Log);
 
         Restart();
         Host.Click("Options_Button");
@@ -428,5 +455,13 @@ public class Title_Tests : IDisposable
         Host.Run(1f);
         GameObject title = Cells<TBattle_Title_CellView>().Single();
         Assert.Equal(7, title.transform.GetComponentsInChildren<TProFile_Image>()[0].GetComponent<Image>().sprite.texture.width);
+
+        // A picture still coming when another is asked for does not replace the one asked for last.
+        TProFile_Image reused = title.transform.GetComponentsInChildren<TProFile_Image>()[0];
+        reused.Show(TUsers.Instance.Owner.Image_Url + "&next=1");
+        Host.Step(0.1f);
+        reused.Show(TUsers.Instance.Owner.Image_Url);
+        Host.Run(0.5f);
+        Assert.Equal(7, reused.GetComponent<Image>().sprite.texture.width);
     }
 }

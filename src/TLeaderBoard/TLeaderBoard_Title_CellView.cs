@@ -124,6 +124,12 @@ namespace TLeaderBoard
                     {
                         NoneData_Text.gameObject.SetActive(false);
 
+                        Rank_Text.gameObject.SetActive(true);
+                        Level_Text.gameObject.SetActive(true);
+                        Win_Text.gameObject.SetActive(true);
+                        Times_Text.gameObject.SetActive(true);
+                        DateTime_Text.gameObject.SetActive(true);
+
                         Rank_Text.text = THelper.Print_Rank(TUsers.Instance.Owner_Rank);
                         Level_Text.text = string.Format("<size='32'>Lv</size>{0}", TUsers.Instance.Owner_Level);
                         Win_Text.text = string.Format("<size='20'>Win:</size> {0}", TUsers.Instance.Owner_Win);

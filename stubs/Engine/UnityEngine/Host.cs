@@ -183,10 +183,14 @@ namespace Engine
             return co;
         }
 
-        static void Step_Coroutines()
+        internal static void StopAllCoroutines(MonoBehaviour owner) { FCoroutines.RemoveAll(co => co.Owner == owner); }
+
+        /// <summary>Resumes the coroutines that were waiting before this frame's Updates and are still running.</summary>
+        static void Step_Coroutines(Coroutine[] waiting)
         {
-            foreach (Coroutine co in FCoroutines.ToArray())
+            foreach (Coroutine co in waiting)
             {
+                if (!FCoroutines.Contains(co)) continue;
                 if (!co.Owner || !co.Owner.gameObject.activeInHierarchy) { FCoroutines.Remove(co); continue; }
                 if (co.Routine.Current is WWW www && !www.isDone) continue;
                 if (!co.Routine.MoveNext()) FCoroutines.Remove(co);
@@ -240,6 +244,7 @@ namespace Engine
         public static void Step(float seconds)
         {
             Time.Advance(seconds);
+            Coroutine[] waiting = FCoroutines.ToArray();
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach (GameObject go in Objects())
                 if (go.activeInHierarchy)
@@ -249,7 +254,7 @@ namespace Engine
                 if (!mb.FStarted && Alive(mb)) { mb.FStarted = true; Send(mb, "Start"); }
             foreach (MonoBehaviour mb in list)
                 if (mb.FStarted && Alive(mb)) Send(mb, "Update");
-            Step_Coroutines();
+            Step_Coroutines(waiting);
             DG.Tweening.DOTween.Step(Time.deltaTime);
             foreach (Component c in Components(typeof(Animator), true)) ((Animator)c).Step(Time.deltaTime);
             Input.End_Frame();

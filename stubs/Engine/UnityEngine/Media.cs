@@ -130,7 +130,8 @@ namespace UnityEngine
         public void Pause() { if (isPlaying) { isPlaying = false; FPaused = true; } }
         public void UnPause() { if (FPaused) { isPlaying = true; FPaused = false; } }
 
-        public void PlayOneShot(AudioClip c, float volumeScale) { Host.Record("sound " + c.name); }
+        /// <summary>Recorded as "sound NAME", with " at VOLUME" when below full volume.</summary>
+        public void PlayOneShot(AudioClip c, float volumeScale) { Host.Record("sound " + c.name + (volumeScale < 1f ? " at " + volumeScale : string.Empty)); }
     }
 
     public class AudioListener : Behaviour { }

@@ -40,7 +40,7 @@ namespace UnityEngine
     }
 
     /// <summary>The request is made when the WWW is created; a coroutine that yields it resumes in the next frame.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly string[] Test_Domains = { ".example", ".test", ".invalid", ".localhost" };
         internal bool isDone { get; private set; }
@@ -59,6 +59,9 @@ namespace UnityEngine
         }
 
         public WWW(string url) : this(url, null) { }
+
+        /// <summary>Lets go of the answer's bytes.</summary>
+        public void Dispose() { bytes = new byte[0]; }
 
         public WWW(string url, WWWForm form)
         {

@@ -169,6 +169,8 @@ namespace UnityEngine
         internal bool FAwoken, FStarted;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
+
+        public void StopAllCoroutines() { Host.StopAllCoroutines(this); }
     }
 
     public sealed class Coroutine
