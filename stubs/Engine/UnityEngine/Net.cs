@@ -40,7 +40,7 @@ namespace UnityEngine
     }
 
     /// <summary>The request is made when the WWW is created; a coroutine that yields it resumes in the next frame.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly string[] Test_Domains = { ".example", ".test", ".invalid", ".localhost" };
         internal bool isDone { get; private set; }
