@@ -124,9 +124,9 @@ public class TBattle_Plane : MonoBehaviour, IEnhancedScrollerDelegate
     // This tells the scroller what the size of a given cell will be. Cells can have different sizes, even within the same scroller.
     // Use the dataIndex parameter to distinguish between cells.
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex) {
-        if (dataIndex == 0) return 400f;
-        if (TBattle_Datas.Instance.Count == 0) return 520.0f;
-        return 160.0f;
+        if (dataIndex == 0) return TBattle_Title_CellView.Cell_Hieght;
+        if (TBattle_Datas.Instance.Count == 0) return TBattle_NoneData_CellView.Cell_Hieght;
+        return TBattle_Index_CellView.Cell_Hieght;
     }
     // This tells the scroller to get the cell view for a specified data index and cell index.
     public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex) {

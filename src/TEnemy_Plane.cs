@@ -217,16 +217,16 @@ public class TEnemy_Plane : MonoBehaviour, IEnhancedScrollerDelegate
     {
         if (dataIndex == 0)
         {
-            return 400;
+            return TEnemy_Title_CellView.Cell_Hieght;
         }
 
         // The 520-unit height applies only to the lone "no data" cell.
         if (TBattle_Datas.Instance.Count == 0)
         {
-            return 520;
+            return TBattle_NoneData_CellView.Cell_Hieght;
         }
 
-        return 160;
+        return TEnemy_Index_CellView.Cell_Hieght;
     }
 
     public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)

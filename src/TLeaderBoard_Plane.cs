@@ -135,15 +135,15 @@ public class TLeaderBoard_Plane : MonoBehaviour, IEnhancedScrollerDelegate
     {
         if (dataIndex == 0)
         {
-            return 480;
+            return TLeaderBoard.TLeaderBoard_Title_CellView.Cell_Hieght;
         }
 
         if (TLeaderBoard_Datas.Instance.Total_CC == 0)
         {
-            return 520;
+            return TLeaderBoard_NoneData_CellView.Cell_Hieght;
         }
 
-        return 160;
+        return TLeaderBoard_Index_CellView.Cell_Hieght;
     }
 
     public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
