@@ -12,10 +12,10 @@ public class TBusy_Window : MonoBehaviour
     public static TBusy_Window Instance {
         get {
             if (FInstance == null) {
-                GameObject _prefab_game_object = THelper.Get_GameObject("Canvas", true);
+                GameObject _canvas = THelper.Get_GameObject("Canvas", true);
                 TBusy_Window _prefab = Resources.Load<TBusy_Window>("Window/Busy_Window");
                 FInstance = Instantiate(_prefab);
-                FInstance.gameObject.transform.SetParent(_prefab_game_object.transform);
+                FInstance.gameObject.transform.SetParent(_canvas.transform);
                 FInstance.gameObject.transform.localScale = Vector3.one;
                 FInstance.name = "Busy_Window";
             }
