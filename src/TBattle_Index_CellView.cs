@@ -148,7 +148,7 @@ public class TBattle_Index_CellView : EnhancedScrollerCellView
             Busy_Image.Hiden();
             this.Index_Text.text = string.Format("{0}", TBattle_Datas.Instance.IndexOfData(this.FData) + 1);
             this.NickName_Text.text = usr.NickName;
-            this.Level_Text.text = this.Level_Text.text = string.Format("<size='32'>Lv</size>{0}", this.FData.Level);
+            this.Level_Text.text = string.Format("<size='32'>Lv</size>{0}", this.FData.Level);
             this.Win_Text.text = string.Format("<size='20'>Win:</size> {0}", this.FData.Win);
             this.Times_Text.text = string.Format("<size='20'>Times:</size> {0}", this.FData.Times);
             this.DateTime_Text.text = THelper.Print_DateTime(this.FData.Update_DateTime);

@@ -82,7 +82,7 @@ public class TBattle_Title_CellView : EnhancedScrollerCellView
             Contect_Object.gameObject.SetActive(true);
 
             this.NickName_Text.text = TUsers.Instance.Owner.NickName;
-            this.Level_Text.text = this.Level_Text.text = string.Format("<size='32'>Lv</size>{0}", GameData.Instance.Level);
+            this.Level_Text.text = string.Format("<size='32'>Lv</size>{0}", GameData.Instance.Level);
             this.Win_Text.text = string.Format("<size='20'>Win:</size> {0}", GameData.Instance.Win);
             this.Times_Text.text = string.Format("<size='20'>Times:</size> {0}", GameData.Instance.Times);
             this.DateTime_Text.text = THelper.Print_DateTime(GameData.Instance.Update_DateTime);

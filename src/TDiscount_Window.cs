@@ -18,8 +18,8 @@ public class TDiscount_Window : MonoBehaviour
             {
                 GameObject Canvas = THelper.Get_GameObject("Canvas", true);
 
-                TDiscount_Window FRes = Resources.Load<TDiscount_Window>("window/Discount_Window");
-                FInstance = Instantiate(FRes) as TDiscount_Window;
+                TDiscount_Window Prefab = Resources.Load<TDiscount_Window>("window/Discount_Window");
+                FInstance = Instantiate(Prefab);
                 FInstance.gameObject.transform.SetParent(Canvas.transform);
                 // Reparenting under the canvas can change local scale, so it is reset to one.
                 FInstance.gameObject.transform.localScale = Vector3.one;

@@ -70,9 +70,9 @@ public class TPlayBoxer_Manger : MonoBehaviour
 			
 			Transform aBoxer_Fighters_Transform = TFighter_Object.Instance.transform;
 			if (GameData.Instance.Enemy_Body_Type == 0) {
-				Boxer_Fighter0 = (TBoxer_Fighter)Instantiate (BB_Fighter_prefab [0]);
+				Boxer_Fighter0 = Instantiate (BB_Fighter_prefab [0]);
 			} else {
-				Boxer_Fighter0 = (TBoxer_Fighter)Instantiate (BW_Fighter_prefab [0]);
+				Boxer_Fighter0 = Instantiate (BW_Fighter_prefab [0]);
 			}
 			Boxer_Fighter0.transform.SetParent (aBoxer_Fighters_Transform);
 			Boxer_Fighter0.transform.localPosition = new Vector3 (0, -5.5f, 0);
@@ -90,9 +90,9 @@ public class TPlayBoxer_Manger : MonoBehaviour
 			TPlayer0_Bar.Instance.Show (Boxer_Fighter0.Total_HPoint, Boxer_Fighter0.Total_PPoint, Boxer_Fighter0.Total_Restore_Time);
 			
 			if (GameData.Instance.Body_Type == 0) {				
-				Boxer_Fighter1 = (TBoxer_Fighter)Instantiate (BB_Fighter_prefab [1]);
+				Boxer_Fighter1 = Instantiate (BB_Fighter_prefab [1]);
 			} else {
-				Boxer_Fighter1 = (TBoxer_Fighter)Instantiate (BW_Fighter_prefab [1]);
+				Boxer_Fighter1 = Instantiate (BW_Fighter_prefab [1]);
 			}
 			Boxer_Fighter1.transform.SetParent (aBoxer_Fighters_Transform);
 			Boxer_Fighter1.transform.localPosition = new Vector3 (0, -5f, 0);
@@ -415,7 +415,7 @@ public class TPlayBoxer_Manger : MonoBehaviour
 			}
 		}
 		if (aHit_Particle == null) {
-			aHit_Particle = (THit_Particle)Instantiate (Hit_Particle_prefab);
+			aHit_Particle = Instantiate (Hit_Particle_prefab);
 			FHit_Particle_List.Add (aHit_Particle);	
 		}
 		return aHit_Particle;
