@@ -59,18 +59,18 @@ public class TEnemy_Plane : MonoBehaviour, IEnhancedScrollerDelegate
                 TTitle_Manger.Instance.PlaySound(TTitle_Manger.TAudioClip_Ids.Press_Button);
 
                 // With no opponent picked, a random one is drawn. Random.Range(int,int) excludes
-                // the upper bound, so with 5 opponents it yields 0..4. With 0 opponents Temp is
-                // expected to be null, and Enemy_UId keeps its previous value.
+                // the upper bound, so with 5 opponents it yields 0..4. With 0 opponents
+                // Random_Item is expected to be null, and Enemy_UId keeps its previous value.
                 if (Selected_Item != null)
                 {
                     GameData.Instance.Enemy_UId = Selected_Item.UId;
                 }
                 else
                 {
-                    TBattle_Data Temp = TBattle_Datas.Instance.Get_By_Idx(Random.Range(0, TBattle_Datas.Instance.Count));
-                    if (Temp != null)
+                    TBattle_Data Random_Item = TBattle_Datas.Instance.Get_By_Idx(Random.Range(0, TBattle_Datas.Instance.Count));
+                    if (Random_Item != null)
                     {
-                        GameData.Instance.Enemy_UId = Temp.UId;
+                        GameData.Instance.Enemy_UId = Random_Item.UId;
                     }
 
                 }

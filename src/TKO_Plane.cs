@@ -260,26 +260,26 @@ public class TKO_Plane : MonoBehaviour {
             this.Countdown_Image.transform.localScale = Vector3.one * _scale;
 
             if (this.FCountdown_Time == 0f) {
-				TUser _own, _enemy;
-				// _own is the winner: when player 0 is the one counted out, the enemy wins, and
-				// the other way round.
+				TUser _winner, _loser;
+				// Player 0 is the computer: when it is counted out the owner wins, and the other
+				// way round.
 				if (this.FPlayerNo == 0){
-					_enemy = TUsers.Instance.Get(GameData.Instance.Enemy_UId);
-					_own = TUsers.Instance.Owner;
+					_loser = TUsers.Instance.Get(GameData.Instance.Enemy_UId);
+					_winner = TUsers.Instance.Owner;
 				}else{
-					_enemy = TUsers.Instance.Owner;
-					_own = TUsers.Instance.Get(GameData.Instance.Enemy_UId);
+					_loser = TUsers.Instance.Owner;
+					_winner = TUsers.Instance.Get(GameData.Instance.Enemy_UId);
 				}
 				// If either user cannot be found, the winner panel is skipped, but the retry and
 				// quit buttons still appear below.
-				if (_enemy != null && _own != null){
+				if (_loser != null && _winner != null){
 
-                    TBattle_Client.Instance.Req_Update_Challenge(_own.Id);
+                    TBattle_Client.Instance.Req_Update_Challenge(_winner.Id);
 
-                    this.ProFile_Image.Show(_own.Image_Url);
-					this.Flag_Image.Country_Code = _own.Country;
+                    this.ProFile_Image.Show(_winner.Image_Url);
+					this.Flag_Image.Country_Code = _winner.Country;
 
-					this.Info_Text0.text = string.Format("The winner is <color=white>{0}</color>!!", _own.NickName);
+					this.Info_Text0.text = string.Format("The winner is <color=white>{0}</color>!!", _winner.NickName);
                     int _win_lp = 0;
                     THelper.PlayMusic(@"bgm/ko", 1f, 5f, true);
 					if (this.FPlayerNo == 0) {

@@ -483,7 +483,7 @@ public class TPlayBoxer_Manger : MonoBehaviour
 		if (_victim.Is_Guard && _victim.PPoint >= _victim.Hook_Left_PPoint) {
 			return 0;
 		}
-		float aHurt_PPonit = 0;
+		float aHurt_Point = 0;
 		// What can land depends on each side's Move_Step, and the table is mirrored for the two
 		// fighters. A pair that is not listed, for example the attacker at -1 and the victim at 1,
 		// returns 0, which means a miss. The computer uses this 0 to drop moves that cannot land.
@@ -492,26 +492,26 @@ public class TPlayBoxer_Manger : MonoBehaviour
 				if (_victim.Move_Step == -1) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
 				if (_victim.Move_Step == 0) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					}
 				}
@@ -520,36 +520,36 @@ public class TPlayBoxer_Manger : MonoBehaviour
 				if (_victim.Move_Step == -1) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
 				if (_victim.Move_Step == 0) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
 				if (_victim.Move_Step == 1) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					}
 				}
@@ -558,26 +558,26 @@ public class TPlayBoxer_Manger : MonoBehaviour
 				if (_victim.Move_Step == 0) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
 				if (_victim.Move_Step == 1) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
@@ -588,26 +588,26 @@ public class TPlayBoxer_Manger : MonoBehaviour
 				if (_victim.Move_Step == -1) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
 				if (_victim.Move_Step == 0) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
@@ -616,36 +616,36 @@ public class TPlayBoxer_Manger : MonoBehaviour
 				if (_victim.Move_Step == -1) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					}
 				}
 				if (_victim.Move_Step == 0) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
 				if (_victim.Move_Step == 1) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
@@ -654,32 +654,32 @@ public class TPlayBoxer_Manger : MonoBehaviour
 				if (_victim.Move_Step == 0) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					}
 				}
 				if (_victim.Move_Step == 1) {
 					switch (_status) {
 					case TBoxer_Fighter.TAnime_Status.hook_left:
-						aHurt_PPonit = _attacker.Hook_Left_HPoint;
+						aHurt_Point = _attacker.Hook_Left_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.hook_right:
-						aHurt_PPonit = _attacker.Hook_Right_HPoint;
+						aHurt_Point = _attacker.Hook_Right_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.jab:
-						aHurt_PPonit = _attacker.Jab_HPoint;
+						aHurt_Point = _attacker.Jab_HPoint;
 						break;
 					case TBoxer_Fighter.TAnime_Status.uppercut:
-						aHurt_PPonit = _attacker.Uppercut_HPoint;
+						aHurt_Point = _attacker.Uppercut_HPoint;
 						break;
 					}
 				}
 			}
 		}
-		return aHurt_PPonit;
+		return aHurt_Point;
 	}
 
 	/// <summary>
