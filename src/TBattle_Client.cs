@@ -192,7 +192,7 @@ public class TBattle_Client
     }
     private TEventArgs OnRet_Battle_Data(string _str) {
         TRet_Battle_Data cmd = SimpleJson.SimpleJson.DeserializeObject<TRet_Battle_Data>(_str);
-        TBattle_Data battle_data = TBattle_Datas.Instance.Decode_Data(cmd);
+        TBattle_Datas.Instance.Decode_Data(cmd);
 
         TEventArgs e = new TEventArgs(TEventArgs.IDs.Ret_Battle_Data);
         e.Add("UId", cmd.UId);

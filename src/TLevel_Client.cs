@@ -106,8 +106,7 @@ public class TLevel_Client {
         GameData.Instance.Level_Point = Ret.Level_Point;
         GameData.Instance.Update_DateTime = Ret.Update_DateTime;
 
-        TEventArgs Temp = new TEventArgs(TEventArgs.IDs.Ret_Level_Data);
-        return Temp;
+        return new TEventArgs(TEventArgs.IDs.Ret_Level_Data);
     }
 
     public class TReq_Update_Point : TBase_Cmd
@@ -168,8 +167,7 @@ public class TLevel_Client {
         GameData.Instance.Force_Point = Ret.Force_Point;
         GameData.Instance.Awake_Point = Ret.Awake_Point;
 
-        TEventArgs Temp = new TEventArgs(TEventArgs.IDs.Ret_Update_Point);
-        return Temp;
+        return new TEventArgs(TEventArgs.IDs.Ret_Update_Point);
     }
 
     public class TReq_Add_Point : TBase_Cmd
@@ -195,8 +193,8 @@ public class TLevel_Client {
         // event, for display.
         GameData.Instance.Point = Ret.Point;
 
-        TEventArgs Temp = new TEventArgs(TEventArgs.IDs.Ret_Add_Point);
-        Temp.Add("Add_Point", Ret.Add_Point);
-        return Temp;
+        TEventArgs Args = new TEventArgs(TEventArgs.IDs.Ret_Add_Point);
+        Args.Add("Add_Point", Ret.Add_Point);
+        return Args;
     }
 }

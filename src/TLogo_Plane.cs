@@ -545,7 +545,7 @@ public class TLogo_Plane : MonoBehaviour
 
 			!string.IsNullOrEmpty(result.Error) ||
 			result.Cancelled ||
-			(!string.IsNullOrEmpty(result.RawResult) == false)
+			string.IsNullOrEmpty(result.RawResult)
 		)
 		{
 			TClient.Instance.Binding_Account = "GuestPlayer";
@@ -567,7 +567,7 @@ public class TLogo_Plane : MonoBehaviour
 
 			!string.IsNullOrEmpty(result.Error) ||
 			result.Cancelled ||
-			(!string.IsNullOrEmpty(result.RawResult) == false)
+			string.IsNullOrEmpty(result.RawResult)
 		)
 		{
 			TClient.Instance.Binding_Account = "GuestPlayer";
