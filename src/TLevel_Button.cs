@@ -37,13 +37,13 @@ public class TLevel_Button : MonoBehaviour{
 
         Diamond_Image = THelper.GetChild_Component<Image>(gameObject, "Diamond_Image");
 
-        System.Text.RegularExpressions.MatchCollection Match_ZZ;
+        System.Text.RegularExpressions.MatchCollection Level_Matches;
         // A name like "Level_Button12" gives level 12. Any name without that pattern gives level
         // 0. int.Parse throws if the digits overflow int.
-        Match_ZZ = System.Text.RegularExpressions.Regex.Matches(this.name, @"Level_Button(\d+)");
-        if (Match_ZZ.Count != 0)
+        Level_Matches = System.Text.RegularExpressions.Regex.Matches(this.name, @"Level_Button(\d+)");
+        if (Level_Matches.Count != 0)
         {
-            FLevel = int.Parse(Match_ZZ[0].Groups[1].Value);
+            FLevel = int.Parse(Level_Matches[0].Groups[1].Value);
         }
         else
         {

@@ -59,11 +59,7 @@ public class TSend_Cmd : MonoBehaviour
 
     public string JSON_Server_Url {
         get {
-            string _str = string.Empty;
-
-            _str = string.Format("http://{0}", FServer_Dns);
-
-            return _str + ":3901/";
+            return string.Format("http://{0}", FServer_Dns) + ":3901/";
         }
     }
 
@@ -90,19 +86,19 @@ public class TSend_Cmd : MonoBehaviour
             postForm.AddBinaryData("ImageData", image_bytes, "ImageData", "application/octet-stream");
         }
 
-        var WWW = new WWW(JSON_Server_Url, postForm);
+        var _www = new WWW(JSON_Server_Url, postForm);
 
-        yield return WWW;
+        yield return _www;
 
-        if (WWW.error == null) {
-            if (!OnRcv_Cmd(WWW.bytes)) {
+        if (_www.error == null) {
+            if (!OnRcv_Cmd(_www.bytes)) {
                 TDiscount_Window.Instance.Show();
             }
         }
         else {
             TDiscount_Window.Instance.Show();
         }
-        WWW.Dispose();
+        _www.Dispose();
     }
 
     public static void Add_OnCmdEvent(string cmd_id, TOnCmdEvent_Func func) {

@@ -470,10 +470,9 @@ public class TStrength_Plane : MonoBehaviour
       }
 
       // 缩放弹跳
-      float Brightness = Mathfx.easeInOutBounce(1.5f, 1.0f, 1.0f - FPoint_Text_Time);
-      Vector3 Temp = new Vector3(Brightness, Brightness, Brightness);
+      float Scale = Mathfx.easeInOutBounce(1.5f, 1.0f, 1.0f - FPoint_Text_Time);
 
-      Point_Text.transform.localScale = Temp;
+      Point_Text.transform.localScale = new Vector3(Scale, Scale, Scale);
     }
   }
 
@@ -583,13 +582,13 @@ public class TStrength_Plane : MonoBehaviour
 
     // Series 1 uses the same mapping as series 0 in Show. The handlers call DataSeriesChanged
     // after this so the chart redraws with the new values.
-    List<float> Temps = RadarGraph.Datas_List[1];
-    Temps[0] = Mathf.Lerp(20.0f, 100.0f, FStrength_Point / 100.0f);
-    Temps[1] = Mathf.Lerp(20.0f, 100.0f, FSpeed_Point / 100.0f);
-    Temps[2] = Mathf.Lerp(20.0f, 100.0f, FPhysical_Point / 100.0f);
-    Temps[3] = Mathf.Lerp(20.0f, 100.0f, FAgility_Point / 100.0f);
-    Temps[4] = Mathf.Lerp(20.0f, 100.0f, FForce_Point / 100.0f);
-    Temps[5] = Mathf.Lerp(20.0f, 100.0f, FAwake_Point / 100.0f);
+    List<float> Series = RadarGraph.Datas_List[1];
+    Series[0] = Mathf.Lerp(20.0f, 100.0f, FStrength_Point / 100.0f);
+    Series[1] = Mathf.Lerp(20.0f, 100.0f, FSpeed_Point / 100.0f);
+    Series[2] = Mathf.Lerp(20.0f, 100.0f, FPhysical_Point / 100.0f);
+    Series[3] = Mathf.Lerp(20.0f, 100.0f, FAgility_Point / 100.0f);
+    Series[4] = Mathf.Lerp(20.0f, 100.0f, FForce_Point / 100.0f);
+    Series[5] = Mathf.Lerp(20.0f, 100.0f, FAwake_Point / 100.0f);
 
     // Only the body type not currently chosen can be clicked, so the two buttons act as a toggle
     // pair.
@@ -621,26 +620,26 @@ public class TStrength_Plane : MonoBehaviour
       RadarGraph.numPoints = 6;
       for (int i = 0; i < 2; ++ i)
       {
-        List<float> Temp = new List<float>();
+        List<float> Empty_Series = new List<float>();
         for (int j = 0; j < 6; ++ j)
         {
-          Temp.Add(0.0f);
+          Empty_Series.Add(0.0f);
         }
 
-        RadarGraph.Datas_List.Add(Temp);
+        RadarGraph.Datas_List.Add(Empty_Series);
       }
     }
 
-    List<float> Temps = RadarGraph.Datas_List[0];
-    Temps[0] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Strength_Point / 100.0f);
-    Temps[1] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Speed_Point / 100.0f);
-    Temps[2] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Physical_Point / 100.0f);
+    List<float> Series = RadarGraph.Datas_List[0];
+    Series[0] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Strength_Point / 100.0f);
+    Series[1] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Speed_Point / 100.0f);
+    Series[2] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Physical_Point / 100.0f);
     // Series 0 holds the stored stats and series 1, filled by Update_Text, holds the pending ones,
     // so the chart shows both shapes. A stat of 0 plots at 20, 50 at 60 and 100 at 100, so even an
     // empty stat keeps a visible point.
-    Temps[3] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Agility_Point / 100.0f);
-    Temps[4] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Force_Point / 100.0f);
-    Temps[5] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Awake_Point / 100.0f);
+    Series[3] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Agility_Point / 100.0f);
+    Series[4] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Force_Point / 100.0f);
+    Series[5] = Mathf.Lerp(20.0f, 100.0f, GameData.Instance.Awake_Point / 100.0f);
 
     // The local copies are reset from GameData on every Show, so unsubmitted changes from an
     // earlier visit are dropped. This comes after the chart fill and before Update_Text so the
