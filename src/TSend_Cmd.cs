@@ -59,7 +59,7 @@ public class TSend_Cmd : MonoBehaviour
 
     public string JSON_Server_Url {
         get {
-            return string.Format("http://{0}", FServer_Dns) + ":3901/";
+            return string.Format("http://{0}:3901/", FServer_Dns);
         }
     }
 
